@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Arena
+{
+	public class DestroyOnExit : MonoBehaviour 
+	{
+		/// <summary>
+		/// Anything but the player that leaves this trigger area is destroyed.
+		/// </summary>
+		void OnTriggerExit2D(Collider2D other)
+		{
+            if(!other.CompareTag("Player"))
+                Destroy(other.gameObject);
+		}
+
+		
+	}
+}

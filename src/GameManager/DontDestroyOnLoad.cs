@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace GameManager
+{
+    public class DontDestroyOnLoad : MonoBehaviour 
+    {
+        void Awake()
+        {
+            // Keeps this object alive across scene loads.
+            DontDestroyOnLoad(this);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Player
+{
+    /// <summary>
+    /// Holds no data.
+    /// </summary>
+    public class PlayerSettings
+    {
+        public PlayerSettings()
+        {
+        }
+    }
+}
