@@ -180,6 +180,7 @@ namespace Player
             SoundsEnabledRP.Subscribe(_ => SoundsEnabled = SoundsEnabledRP.Value);
 
             PlayerStats.Initialize();
+            Inventory.InventoryItemList.InventoryItems.ForEach(item => item.Initialize());
 
             StoreManager storeManager = GameManager.Singleton<StoreManager>.Instance;
 
@@ -187,6 +188,10 @@ namespace Player
                 (CharacterStoreItemCollection) storeManager.GetCollectionOfType<CharacterStoreItem>();
             BackgroundStoreItemCollection bgCollection =
                 (BackgroundStoreItemCollection) storeManager.GetCollectionOfType<BackgroundStoreItem>();
+
+            // Every booster the shop sells gets an entry, at count 0 when the player has none.
+            foreach (var booster in storeManager.GetCollectionOfType<BoosterStoreItem>().storeItems.Where(b => !Inventory.InventoryItemList.ItemExists(b)))
+                Inventory.InventoryItemList.Add(new BoosterInventoryItem((BoosterStoreItem) booster));
 
             // If either hash is missing, both the character and the background reset to defaults
             // and get added to the inventory.

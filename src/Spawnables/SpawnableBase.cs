@@ -83,18 +83,4 @@ namespace Spawnables {
       return gameObject;
     }
   }
-
-  //Never instantiate
-  // ReSharper disable once ClassNeverInstantiated.Global
-  public interface ISpawnable {
-    ICellSpawnGettable cellSpawnGetter { get; }
-    IEnumerator LifePeriod { get; }
-    GameObject GetSpawnObject();
-  }
-
-  //Never instantiate
-  // ReSharper disable once ClassNeverInstantiated.Global
-  public interface ICellSpawnGettable {
-    Cell GetSpawnCell(IList<Cell> cells, Cell playerPosition);
-  }
 }

@@ -12,7 +12,6 @@ using Spawnables.Hazards.AttackTypes.PointsGetter;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
 using Grid = Arena.Grid;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,7 @@
 namespace Assets.Scripts.GameManager
 {
     using Arena;
-    using Spawnables.Boosters;
+    using global::Spawnables.Boosters;
     using UniRx;
     using UnityEngine;
 
@@ -94,7 +94,7 @@ namespace Assets.Scripts.GameManager
         private void Start()
         {
             // Matches the player rotation to the current screen orientation.
-            transform.rotation = Quaternion.Euler(GraphicsInterface.ScreenOrientationHandler.rotation);
+            transform.rotation = Quaternion.Euler(global::GraphicsInterface.ScreenOrientationHandler.rotation);
 
             Grid = GameObject.FindGameObjectWithTag("Grid").GetComponent<Grid>();
             

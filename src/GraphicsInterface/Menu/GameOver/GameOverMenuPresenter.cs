@@ -195,7 +195,7 @@ namespace GraphicsInterface.Menu.GameOver
                 var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
                 popupPresenter.ShowPopup("Enjoying the game? Rate it on Play Market!", result =>
                 {
-                    if (result == PopupMenuPresenter.PopupResult.OK)
+                    if (result == PopupMenuPresenter.PopupResult.Yes)
                     {
                         FirebaseAnalytics.LogEvent("app_rate_accepted");
                         Application.OpenURL("https://play.google.com/store/apps/details?id=com.FendeTro.DeadHeroes");
@@ -208,7 +208,7 @@ namespace GraphicsInterface.Menu.GameOver
                     // Runs on both answers, so a declined prompt is recorded the same as an
                     // accepted one.
                     gameController.GameRatedOrDeclinedToRate();
-                }, timeout: 0, buttons: PopupMenuPresenter.Buttons.YesNo);
+                }, timeoutSeconds: 0, popupButtons: PopupMenuPresenter.Buttons.YesNo);
 
                 return true;
             }
@@ -329,7 +329,7 @@ namespace GraphicsInterface.Menu.GameOver
                         adManager.OnAdFailedToLoad -= AdFailedToLoad;
                         adManager.OnAdRewarded -= AdRewarded;
                     }
-                }, timeout: 15, buttons: PopupMenuPresenter.Buttons.Cancel);
+                }, timeoutSeconds: 15, popupButtons: PopupMenuPresenter.Buttons.Cancel);
             });
         }
 
@@ -356,7 +356,7 @@ namespace GraphicsInterface.Menu.GameOver
             adManager.OnAdFailedToLoad -= AdFailedToLoad;
             adManager.OnAdRewarded -= AdRewarded;
             
-            popupPresenter.ShowPopup("Couldn't retrieve video ad", null, timeout: 0, buttons: PopupMenuPresenter.Buttons.OK);
+            popupPresenter.ShowPopup("Couldn't retrieve video ad", null, timeoutSeconds: 0, popupButtons: PopupMenuPresenter.Buttons.OK);
             
             FirebaseAnalytics.LogEvent("rewarded_ad_loading_failed", "error", e.Message);
         }

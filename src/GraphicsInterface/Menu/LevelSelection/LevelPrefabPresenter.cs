@@ -2,7 +2,6 @@ namespace GraphicsInterface.Menu.LevelSelection
 {
     using System.Linq;
 
-    using Assets.Scripts.Gameplay;
     using Assets.Scripts.GameManager;
 
     using GraphicsInterface.CustomControls;

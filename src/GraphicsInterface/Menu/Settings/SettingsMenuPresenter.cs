@@ -77,7 +77,7 @@ namespace GraphicsInterface.Menu.Settings
                                 "Are you sure you want to sign out?",
                                 result =>
                                     {
-                                        if (result == PopupMenuPresenter.PopupResult.Ok)
+                                        if (result == PopupMenuPresenter.PopupResult.Yes)
                                         {
                                             GameManager.Singleton<ConnectionManager>.Instance.SignOut();
                                         }
@@ -124,7 +124,7 @@ namespace GraphicsInterface.Menu.Settings
                                 "Are you sure you want to restore \ndefault settings?",
                                 (result) =>
                                     {
-                                        if (result == PopupMenuPresenter.PopupResult.Ok)
+                                        if (result == PopupMenuPresenter.PopupResult.Yes)
                                         {
                                             // Restoring defaults goes through the toggles so the
                                             // mixer volumes and PlayerData update through the same

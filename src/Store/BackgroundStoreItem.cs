@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Store
+{
+    public class BackgroundStoreItem : PersistentStoreItem
+    {
+        public Sprite BackgroundSprite;
+        public Sprite TopCornerSprite;
+    }
+}
