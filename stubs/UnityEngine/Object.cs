@@ -233,27 +233,36 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         [NonSerialized] private Transform _parent;
         private Vector3 _localPosition;
-        private Quaternion _rotation = Quaternion.identity;
+        private Quaternion _localRotation = Quaternion.identity;
 
         internal void TakeOver(Transform old)
         {
             _parent = old._parent;
-            _localPosition = old._localPosition;
-            _rotation = old._rotation;
+            CopyLocal(old);
             children.AddRange(old.children);
             foreach (var child in children) child._parent = this;
             if (_parent != null) _parent.children[_parent.children.IndexOf(old)] = this;
         }
 
-        public Vector3 position
+        internal void CopyLocal(Transform other)
         {
-            get => _parent == null ? _localPosition : _parent.position + _localPosition;
-            set => _localPosition = _parent == null ? value : value - _parent.position;
+            _localPosition = other._localPosition;
+            _localRotation = other._localRotation;
         }
 
-        public Quaternion rotation { get => _rotation; set => _rotation = value; }
+        public Vector3 position
+        {
+            get => _parent == null ? _localPosition : _parent.position + _parent.rotation * _localPosition;
+            set => _localPosition = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
+        }
 
-        public Vector3 up => _rotation * Vector3.up;
+        public Quaternion rotation
+        {
+            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+            set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+        }
+
+        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent
         {
@@ -270,10 +279,13 @@ namespace UnityEngine
         internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             var world = position;
+            var worldRotation = rotation;
             _parent?.children.Remove(this);
             _parent = newParent;
             _parent?.children.Add(this);
-            if (worldPositionStays) position = world;
+            if (!worldPositionStays) return;
+            position = world;
+            rotation = worldRotation;
         }
     }
 
@@ -297,20 +309,19 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component source && !(source is Transform))
                     CopyFields(source, (Component)pair.Value, map);
-            copyRoot.transform.rotation = sourceRoot.transform.rotation;
-            if (parent != null)
+            copyRoot.transform.SetParent(parent, false);
+            if (parent == null || worldPositionStays)
             {
-                var local = sourceRoot.transform.position;
-                copyRoot.transform.SetParent(parent, false);
-                copyRoot.transform.position = worldPositionStays ? local : parent.position + local;
+                copyRoot.transform.position = sourceRoot.transform.position;
+                copyRoot.transform.rotation = sourceRoot.transform.rotation;
             }
-            else copyRoot.transform.position = sourceRoot.transform.position;
             return (T)map[original];
         }
 
         private static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(source.name) { tag = source.tag, activeSelfValue = source.activeSelfValue };
+            copy.transform.CopyLocal(source.transform);
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (var component in source.components.Skip(1))
@@ -320,10 +331,7 @@ namespace UnityEngine
             }
             foreach (var child in source.transform.children)
             {
-                var childCopy = CopyHierarchy(child.gameObject, map);
-                childCopy.transform.SetParent(copy.transform, false);
-                childCopy.transform.position = child.position - source.transform.position;
-                childCopy.transform.rotation = child.rotation;
+                CopyHierarchy(child.gameObject, map).transform.SetParent(copy.transform, false);
             }
             return copy;
         }

@@ -118,7 +118,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>An upright box around the object's position; rotation and scale are not counted.</summary>
+    /// <summary>A box turned with its object; the smallest upright box around it is tested, scale is not counted.</summary>
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(1, 1);
@@ -127,9 +127,17 @@ namespace UnityEngine
 
         internal bool Overlaps(BoxCollider2D other)
         {
-            var a = (Vector2)transform.position + offset;
-            var b = (Vector2)other.transform.position + other.offset;
-            return Math.Abs(a.x - b.x) * 2 < size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < size.y + other.size.y;
+            var (a, aHalf) = Bounds();
+            var (b, bHalf) = other.Bounds();
+            return Math.Abs(a.x - b.x) < aHalf.x + bHalf.x && Math.Abs(a.y - b.y) < aHalf.y + bHalf.y;
+        }
+
+        private (Vector2 center, Vector2 half) Bounds()
+        {
+            var turn = transform.rotation;
+            var ex = turn * new Vector3(size.x / 2, 0, 0);
+            var ey = turn * new Vector3(0, size.y / 2, 0);
+            return (transform.position + turn * offset, new Vector2(Math.Abs(ex.x) + Math.Abs(ey.x), Math.Abs(ex.y) + Math.Abs(ey.y)));
         }
     }
 

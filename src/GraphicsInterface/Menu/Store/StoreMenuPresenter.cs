@@ -51,6 +51,7 @@ namespace GraphicsInterface.Menu.Store
             {
                 StoreItemBase currentItem = item;
                 StoreItemPrefabPresenter presenter = Instantiate(this.itemPrefab, container, false);
+                presenter.name = currentItem.productName;
                 presenter.nameText.text = currentItem.productName;
 
                 if (currentItem is BoosterStoreItem)
