@@ -24,7 +24,7 @@ namespace Player
         [XmlIgnore] private ReactiveProperty<BackgroundStoreItem> _selectedBackground;
         
         [XmlAttribute]
-        public string PlayerDataPath { get; private set; }
+        public string PlayerDataPath { get; set; }
         
         /// <summary>
         /// Defaults apply to a new save file, so a new player starts with 1000 coins.
