@@ -343,7 +343,7 @@ namespace UnityEngine
                 var engineType = type.Assembly == typeof(Copier).Assembly;
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
+                    if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
                     if (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     field.SetValue(target, Remap(field.GetValue(source), map));
                 }

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Assets.Scripts.GameManager;
+using Example;
+using GraphicsInterface.Menu;
+using GraphicsInterface.Menu.Main;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test plays the start's own scenes with a save folder of its own; the engine stand-in is one per
+    /// process, so tests run one at a time.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected GameTest()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+            Environment.SetEnvironmentVariable("PLAY_GAMES_SIGN_IN", null);
+        }
+
+        protected static PlayerData Data => GameLogicController.Instance.PlayerData;
+
+        protected static PlayerStats Stats => Data.PlayerStats;
+
+        /// <summary>Boots the start and runs frames until the main menu is up.</summary>
+        protected static void StartGame(int seed = 0)
+        {
+            Scenes.Boot(seed);
+            Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/MainMenu") != null, 3), "the main menu did not open");
+        }
+
+        protected static void Tap(string path) => Assert.True(Engine.Tap(path), "cannot tap " + path);
+
+        protected static T Menu<T>() where T : GraphicsInterface.Menu.Base.GUIMenuPresenterBase => GUIManager.Instance.GetMenu<T>();
+
+        public void Dispose()
+        {
+            var errors = Engine.Errors.ToArray();
+            Engine.Reset();
+            if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+            Assert.Empty(errors);
+        }
+    }
+}
