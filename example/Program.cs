@@ -30,16 +30,16 @@ namespace Example
                         Engine.Step();
                         break;
                     case "swipe":
-                        var direction = argument switch
+                        Vector2? direction = argument switch
                         {
                             "up" => new Vector2(0, 1),
                             "down" => new Vector2(0, -1),
                             "left" => new Vector2(-1, 0),
                             "right" => new Vector2(1, 0),
-                            _ => new Vector2(0, 0)
+                            _ => null
                         };
-                        if (direction.magnitude == 0) Console.WriteLine("swipe up, down, left or right");
-                        else Engine.Swipe(Scenes.SwipeStart, Scenes.SwipeStart + direction * 300);
+                        if (direction == null) Console.WriteLine("swipe up, down, left or right");
+                        else Engine.Swipe(Scenes.SwipeStart, Scenes.SwipeStart + direction.Value * 300);
                         break;
                     case "back":
                         Engine.Back();

@@ -14,8 +14,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
-
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
@@ -94,8 +92,6 @@ namespace UnityEngine
 
         /// <summary>Degrees about z, then x, then y.</summary>
         public static Quaternion Euler(Vector3 euler) => Axis(0, 1, 0, euler.y) * Axis(1, 0, 0, euler.x) * Axis(0, 0, 1, euler.z);
-
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
 
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {

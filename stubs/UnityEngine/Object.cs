@@ -95,8 +95,6 @@ namespace UnityEngine
             Engine.Raise(handlers);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -116,7 +114,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var needed in require.Types)
@@ -180,8 +178,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
 
         public Transform transform => go?.transform;
-
-        public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
