@@ -12,6 +12,21 @@ namespace GoogleMobileAds.Api
         {
             public AdRequest Build() => new AdRequest();
         }
+
+        /// <summary>On the next frame, while the ad is alive: loaded for a non-empty ad unit id, failed for an
+        /// empty one.</summary>
+        internal static void Answer(string adUnitId, Func<bool> alive, Action raiseLoaded, Action<AdFailedToLoadEventArgs> raiseFailed,
+            Action markLoaded) => Engine.NextFrame(() =>
+        {
+            if (!alive()) return;
+            if (string.IsNullOrEmpty(adUnitId))
+            {
+                raiseFailed(new AdFailedToLoadEventArgs { Message = "No ad unit id" });
+                return;
+            }
+            markLoaded();
+            raiseLoaded();
+        });
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -35,17 +50,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request) => Engine.NextFrame(() =>
-        {
-            if (destroyed) return;
-            if (string.IsNullOrEmpty(adUnitId))
-            {
-                Engine.Raise(OnAdFailedToLoad, this, new AdFailedToLoadEventArgs { Message = "No ad unit id" });
-                return;
-            }
-            loaded = true;
-            Engine.Raise(OnAdLoaded, this, EventArgs.Empty);
-        });
+        public void LoadAd(AdRequest request) => AdRequest.Answer(adUnitId, () => !destroyed,
+            () => Engine.Raise(OnAdLoaded, this, EventArgs.Empty), args => Engine.Raise(OnAdFailedToLoad, this, args), () => loaded = true);
 
         public bool IsLoaded() => loaded;
 
@@ -77,16 +83,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public void LoadAd(AdRequest request, string adUnitId) => Engine.NextFrame(() =>
-        {
-            if (string.IsNullOrEmpty(adUnitId))
-            {
-                Engine.Raise(OnAdFailedToLoad, this, new AdFailedToLoadEventArgs { Message = "No ad unit id" });
-                return;
-            }
-            loaded = true;
-            Engine.Raise(OnAdLoaded, this, EventArgs.Empty);
-        });
+        public void LoadAd(AdRequest request, string adUnitId) => AdRequest.Answer(adUnitId, () => true,
+            () => Engine.Raise(OnAdLoaded, this, EventArgs.Empty), args => Engine.Raise(OnAdFailedToLoad, this, args), () => loaded = true);
 
         public bool IsLoaded() => loaded;
 
