@@ -430,6 +430,7 @@ namespace UnityEngine
                 Raise(FrameUpdate);
                 RunCoroutines();
                 RunTimers();
+                RunStarts();
                 RunPhysics();
             }
             finally
