@@ -58,8 +58,7 @@ namespace GraphicsInterface.CustomControls {
 				yield return CountTo(scoreText, 0, targetCount, duration);
 			}
 
-			// The loop stops before progress reaches 1, so the exact final value is written here
-			// before the callback.
+			// The exact final value is written here before the callback.
 			score = targetCount;
 			scoreText.text = score.ToString();
 			callback();
@@ -68,8 +67,12 @@ namespace GraphicsInterface.CustomControls {
 		IEnumerator CountTo(Text scoreText, int startScore, int targetCount, float duration) {
 			int score = 0;
 			float timer = 0;
+			bool lastFrame = false;
 
-			while(timer < duration) {
+			// The last pass runs with the timer at or past the duration, so the target itself is
+			// counted and a score exactly at a threshold earns that star.
+			while(!lastFrame) {
+				lastFrame = timer >= duration;
 				float progressPercent = timer / duration;
 
 				score = (int)Mathf.Lerp(startScore, targetCount, progressPercent);
