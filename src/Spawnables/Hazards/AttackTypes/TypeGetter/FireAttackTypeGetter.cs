@@ -8,7 +8,7 @@ namespace Spawnables.Hazards.AttackTypes.TypeGetter {
     private HazardAttackType lastAttackType;
 
     /// <summary>
-    /// Cycles first, second, first, second, first, second, first, last, and then repeats.
+    /// Cycles first, second, first, second, first, last, and then repeats.
     /// </summary>
     public override HazardAttackType GetAttackType(HazardAttackType[] attackTypes) {
       var configurableAttackTypes = attackTypes.Where(at => !at.disabled).OrderBy(at => at.executionOrder).ToArray();
