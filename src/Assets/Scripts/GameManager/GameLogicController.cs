@@ -37,9 +37,9 @@ namespace Assets.Scripts.GameManager
             if(File.Exists(playerDataPath))
             {
 	            var xSerial = new XSerializer(typeof(PlayerData));
-                var fromFile = Encoding.UTF8.GetString(Convert.FromBase64String(File.ReadAllText(playerDataPath)));
                 try
                 {
+                    var fromFile = Encoding.UTF8.GetString(Convert.FromBase64String(File.ReadAllText(playerDataPath)));
                     PlayerData = xSerial.Deserialize<PlayerData>(fromFile);
                 }
                 catch (Exception)
