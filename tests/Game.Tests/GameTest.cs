@@ -30,11 +30,12 @@ namespace Game.Tests
 
         protected static PlayerStats Stats => Data.PlayerStats;
 
-        /// <summary>Boots the start and runs frames until the main menu is up.</summary>
+        /// <summary>Boots the start and runs frames until the main menu is up and has run its first frame.</summary>
         protected static void StartGame(int seed = 0)
         {
             Scenes.Boot(seed);
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/MainMenu") != null, 3), "the main menu did not open");
+            Engine.Step();
         }
 
         protected static void Tap(string path) => Assert.True(Engine.Tap(path), "cannot tap " + path);
