@@ -180,7 +180,7 @@ namespace UnityEngine
             return current;
         }
 
-        public static IEnumerable<GameObject> Roots => SceneObjects().Where(go => go.transform.parent == null);
+        internal static IEnumerable<GameObject> Roots => SceneObjects().Where(go => go.transform.parent == null);
 
         internal static void Register(GameObject go) => objects.Add(go);
 
