@@ -125,9 +125,7 @@ namespace Game.Tests
         private static void EnterSuriken(int seed = 0)
         {
             StartGame(seed);
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/Suriken/Play");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null && Hazards.CurrentPlayerObject.Value != null, 3), "the arena did not load");
+            OpenLevel("Suriken");
         }
 
         /// <summary>Swipes across the screen in the direction and waits for the move, if any, to end.</summary>

@@ -124,9 +124,7 @@ namespace Game.Tests
         /// <summary>Opens the level from the main menu and plays it until the game over screen's buttons unlock.</summary>
         private static void PlayLevel(string level, bool dodge)
         {
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/" + level + "/Play");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null, 3), "the arena did not open");
+            OpenLevel(level);
             for (var frame = 0; !ButtonsEnabled(); frame++)
             {
                 Assert.True(frame < 600 * 60, "the game did not end");

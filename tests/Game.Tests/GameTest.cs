@@ -5,6 +5,7 @@ using Example;
 using GraphicsInterface.Menu;
 using GraphicsInterface.Menu.Main;
 using Player;
+using Spawnables.Hazards;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,16 @@ namespace Game.Tests
             Scenes.Boot(seed);
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/MainMenu") != null, 3), "the main menu did not open");
             Engine.Step();
+        }
+
+        /// <summary>Opens the level from the main menu and runs frames until its first round is under way.</summary>
+        protected static HazardManager OpenLevel(string level)
+        {
+            Tap("GUI/MainMenu/Start");
+            Tap("GUI/LevelSelection/" + level + "/Play");
+            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null
+                && HazardManager.Instance.ManagerState.Value == HazardManager.HazardManagerState.Running, 10), "the round did not start");
+            return HazardManager.Instance;
         }
 
         protected static void Tap(string path) => Assert.True(Engine.Tap(path), "cannot tap " + path);

@@ -38,8 +38,7 @@ namespace Game.Tests
         public void LeadersShowTheBestScoreOfAPlayedGame()
         {
             StartGame();
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/Suriken/Play");
+            OpenLevel("Suriken");
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/GameOver/Exit")?.GetComponent<Button>().interactable == true, 60), "the game did not end");
             Tap("GUI/GameOver/Exit");
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/MainMenu") != null, 3));

@@ -82,9 +82,7 @@ namespace Game.Tests
             Assert.Equal(400, Data.GoldRP.Value);
 
             Tap("GUI/Shop/Back");
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/Suriken/Play");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null && HazardManager.Instance.CurrentPlayerObject.Value != null, 5));
+            OpenLevel("Suriken");
             var player = HazardManager.Instance.CurrentPlayerObject.Value.GetComponent<PlayerController>();
             Engine.Step();
             var samurai = (CharacterStoreItem)Singleton<StoreManager>.Instance.GetCollectionOfType<CharacterStoreItem>().storeItems.Single(i => i.hash == 1002);
@@ -198,8 +196,7 @@ namespace Game.Tests
 
         private static void PlaySurikenToGameOver()
         {
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/Suriken/Play");
+            OpenLevel("Suriken");
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/GameOver/Exit")?.GetComponent<Selectable>().interactable == true, 120),
                 "the game did not end");
         }

@@ -27,11 +27,7 @@ namespace Game.Tests
         protected static HazardManager PlaySuriken(int seed = 0)
         {
             StartGame(seed);
-            Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/Suriken/Play");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null
-                && HazardManager.Instance.ManagerState.Value == HazardManager.HazardManagerState.Running, 10), "the round did not start");
-            return HazardManager.Instance;
+            return OpenLevel("Suriken");
         }
 
         protected static BoosterStoreItem Shield => (BoosterStoreItem)GameManager.Singleton<StoreManager>.Instance
