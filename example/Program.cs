@@ -69,7 +69,7 @@ namespace Example
                 Console.WriteLine("menu " + Path(menu.gameObject));
                 foreach (var text in Below<Text>(menu.gameObject).Where(t => t.enabled && t.text.Length > 0))
                     Console.WriteLine("  " + Path(text.gameObject) + ": " + text.text.Replace("\n", " "));
-                foreach (var button in Below<Selectable>(menu.gameObject).Where(b => b.interactable && Reachable(b.gameObject)))
+                foreach (var button in Below<Selectable>(menu.gameObject).Where(b => Engine.CanTap(b.gameObject)))
                     Console.WriteLine("  tap " + Path(button.gameObject) + (button is Toggle toggle ? (toggle.isOn ? " (on)" : " (off)") : ""));
             }
             var controller = UnityEngine.Object.FindObjectOfType<GameLogicController>();
@@ -92,16 +92,6 @@ namespace Example
             Resources.FindObjectsOfTypeAll<T>().Where(c => c.gameObject.activeInHierarchy && IsBelow(c.transform, root.transform)).ToArray();
 
         private static bool IsBelow(Transform t, Transform root) => t != null && (t == root || IsBelow(t.parent, root));
-
-        private static bool Reachable(GameObject go)
-        {
-            for (var t = go.transform; t != null; t = t.parent)
-            {
-                var group = t.gameObject.GetComponent<CanvasGroup>();
-                if (group != null && !group.blocksRaycasts) return false;
-            }
-            return true;
-        }
 
         private static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
     }

@@ -140,11 +140,10 @@ namespace UnityEngine
             Step();
         }
 
-        /// <summary>Clicks the button or flips the toggle at the path, if it is active, interactable and every
-        /// canvas group above it blocks raycasts.</summary>
-        public static bool Tap(string path)
+        /// <summary>True for a button or toggle that is active, interactable and under canvas groups that all
+        /// block raycasts.</summary>
+        public static bool CanTap(GameObject go)
         {
-            var go = Find(path);
             if (go == null || !go.activeInHierarchy) return false;
             for (var t = go.transform; t != null; t = t.parent)
             {
@@ -152,7 +151,15 @@ namespace UnityEngine
                 if (group != null && !group.blocksRaycasts) return false;
             }
             var selectable = go.GetComponent<Selectable>();
-            if (selectable == null || !selectable.interactable) return false;
+            return selectable != null && selectable.interactable;
+        }
+
+        /// <summary>Clicks the button or flips the toggle at the path, if it can be tapped.</summary>
+        public static bool Tap(string path)
+        {
+            var go = Find(path);
+            if (!CanTap(go)) return false;
+            var selectable = go.GetComponent<Selectable>();
             frameDepth++;
             try
             {
