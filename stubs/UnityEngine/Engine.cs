@@ -268,7 +268,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(IEnumerator routine, MonoBehaviour owner)
         {
-            var co = new Coroutine { owner = owner?.gameObject != null ? owner : null };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -296,7 +296,7 @@ namespace UnityEngine
             co.wait = null;
             while (!co.done)
             {
-                if (co.owner != null && (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy))
+                if ((object)co.owner != null && (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy))
                 {
                     co.done = true;
                     break;

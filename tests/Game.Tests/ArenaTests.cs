@@ -1,4 +1,5 @@
 using Assets.Scripts.GameManager;
+using Assets.Scripts.Hazards;
 using Example;
 using GraphicsInterface.Menu.Pause;
 using Spawnables.Boosters;
@@ -103,7 +104,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BackPausesResumeGoesOnAndExitLoadsTheMenu()
+        public void BackPausesResumeGoesOnAndRestartOrExitStopsTheOldArena()
         {
             EnterSuriken();
             var pause = Menu<PauseMenuPresenter>();
@@ -116,10 +117,25 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.True(Engine.WaitUntil(() => !pause.IsShown(), 1));
 
+            var first = Hazards;
+            Engine.Back();
+            Tap("GUI/Pause/Restart");
+            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null && Hazards != first
+                && Hazards.ManagerState.Value == HazardManager.HazardManagerState.Running, 10), "the arena did not restart");
+            var attacks = first.AttackCount.Value;
+            Engine.Wait(3);
+            Assert.Equal(attacks, first.AttackCount.Value);
+
+            var second = Hazards;
             Engine.Back();
             Tap("GUI/Pause/Exit");
             Assert.True(Engine.WaitUntil(() => Engine.Find("GUI/MainMenu") != null, 3), "the menu did not load");
             Assert.Equal(1f, Time.timeScale);
+            attacks = second.AttackCount.Value;
+            Engine.Wait(3);
+            Assert.Equal(attacks, second.AttackCount.Value);
+            Assert.Null(Object.FindObjectOfType<HazardHighLight>());
+            Assert.Null(Object.FindObjectOfType<Spawnables.Hazards.Object.Hazard>());
         }
 
         private static void EnterSuriken(int seed = 0)
