@@ -3,8 +3,13 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using Arena;
 using Assets.Scripts.GameManager;
+using Assets.Scripts.Hazards;
 using GraphicsInterface.Menu.Base;
+using GraphicsInterface.Menu.GameOver;
+using Spawnables;
+using Spawnables.Coins;
 using Spawnables.Hazards;
 using Spawnables.Hazards.Object;
 using UnityEngine;
@@ -61,8 +66,8 @@ namespace Example
             }
         }
 
-        /// <summary>The stand-in for the screen: the shown menus with their texts and buttons, the gold and the arena.</summary>
-        private static void Show()
+        /// <summary>The stand-in for the screen: the shown menus with their texts and buttons, the game over stars, the gold and the arena.</summary>
+        public static void Show()
         {
             foreach (var menu in Resources.FindObjectsOfTypeAll<GUIMenuPresenterBase>().Where(m => m.gameObject.activeInHierarchy && m.IsShown()))
             {
@@ -72,6 +77,8 @@ namespace Example
                 foreach (var button in Below<Selectable>(menu.gameObject).Where(b => Engine.CanTap(b.gameObject)))
                     Console.WriteLine("  tap " + Path(button.gameObject) + (button is Toggle toggle ? (toggle.isOn ? " (on)" : " (off)") : ""));
             }
+            foreach (var gameOver in Resources.FindObjectsOfTypeAll<GameOverMenuPresenter>().Where(m => m.gameObject.activeInHierarchy && m.IsShown()))
+                Console.WriteLine($"stars {gameOver.starController.starAnimator.GetInteger("Star")}" + (gameOver.completedPlank.activeSelf ? ", completed plank" : ""));
             var controller = UnityEngine.Object.FindObjectOfType<GameLogicController>();
             if (controller != null) Console.WriteLine("gold " + controller.PlayerData.GoldRP.Value);
             var hazards = UnityEngine.Object.FindObjectOfType<HazardManager>();
@@ -82,10 +89,27 @@ namespace Example
             {
                 var controllerOfPlayer = player.GetComponent<PlayerController>();
                 var cell = controllerOfPlayer.CurrentPosition;
-                Console.WriteLine($"player at column {cell.column}, row {cell.row}{(controllerOfPlayer.Alive.Value ? "" : ", dead")}");
+                var booster = controllerOfPlayer.ActiveBooster.Value;
+                Console.WriteLine($"player at column {cell.column}, row {cell.row}{(controllerOfPlayer.Alive.Value ? "" : ", dead")}"
+                    + (booster != null ? ", booster " + booster.name : ""));
+            }
+            foreach (var pickup in Resources.FindObjectsOfTypeAll<SpawnableBase>().Where(p => p.gameObject.activeInHierarchy && p.GetComponentInChildren<SpriteRenderer>().enabled))
+                Console.WriteLine((pickup is Coin ? "coin " : "pickup ") + pickup.name + " at " + CellOf(pickup.transform.position)
+                    + (pickup is Coin coin ? ", gold " + coin.goldAmount : ""));
+            foreach (var marker in Resources.FindObjectsOfTypeAll<HazardHighLight>().Where(m => m.gameObject.activeInHierarchy))
+            {
+                var point = hazards.spawnPoints.First(p => (Vector2)p.transform.position == (Vector2)marker.transform.position);
+                var across = point.spawnLine == SpawnPoint.SpawnLine.Top || point.spawnLine == SpawnPoint.SpawnLine.Bottom;
+                Console.WriteLine($"marker {point.spawnLine}, {(across ? "column " + point.column : "row " + point.row)}");
             }
             foreach (var hazard in Resources.FindObjectsOfTypeAll<Hazard>().Where(h => h.gameObject.activeInHierarchy))
                 Console.WriteLine($"hazard {hazard.GetType().Name} at {hazard.transform.position}");
+        }
+
+        private static string CellOf(Vector2 position)
+        {
+            var cell = UnityEngine.Object.FindObjectOfType<Grid>().Cells.Cast<Cell>().First(c => c.position == position);
+            return $"column {cell.column}, row {cell.row}";
         }
 
         private static T[] Below<T>(GameObject root) where T : Component =>

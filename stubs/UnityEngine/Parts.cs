@@ -28,6 +28,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value;
 
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var value) ? (int)value : 0;
+
         internal sealed class ClipEvent
         {
             internal string trigger;

@@ -50,6 +50,8 @@ namespace Game.Tests
             var round = Hazards.CurrentRound.Value;
             var survived = 0;
             Hazards.AttackCount.Where(count => count > 0).Subscribe(count => survived = count);
+            Assert.True(Engine.WaitUntil(() => Object.FindObjectOfType<HazardHighLight>() != null, 5), "no marker appeared");
+            Assert.Matches(@"marker (Top|Bottom), column \d|marker (Left|Right), row \d", Printed(Program.Show));
 
             Assert.True(Engine.WaitUntil(() => !player.Alive.Value, 60), "no hazard hit the player");
 
@@ -77,6 +79,7 @@ namespace Game.Tests
             Assert.Equal(0, owned.Count.Value);
             Assert.True(Engine.WaitUntil(() => player.ActiveBooster.Value != null, 1), "the booster did not start");
             Assert.Equal(speed * 2, player.moveSpeed);
+            Assert.Contains("booster FlashBooster", Printed(Program.Show));
             Assert.Equal(0.5f, Time.timeScale);
             Assert.True(Engine.WaitUntil(() => player.ActiveBooster.Value == null, 10), "the booster did not end");
             Assert.True(player.Alive.Value);
@@ -94,6 +97,7 @@ namespace Game.Tests
             var gold = Data.GoldRP.Value;
 
             var target = (Vector2)coin.transform.position;
+            Assert.Contains($"coin {coin.name} at column {(int)(target.x + 2.5f)}, row {(int)(2.5f - target.y)}, gold {coin.goldAmount}", Printed(Program.Show));
             while (player.CurrentPosition.position.x < target.x) Swipe(Right);
             while (player.CurrentPosition.position.x > target.x) Swipe(Left);
             while (player.CurrentPosition.position.y < target.y) Swipe(Up);

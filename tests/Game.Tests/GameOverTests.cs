@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Arena;
 using Assets.Scripts.GameManager;
@@ -31,6 +30,7 @@ namespace Game.Tests
             Assert.DoesNotContain("stars_gained level=Suriken count=2", printed);
             Assert.True(Engine.Find("GUI/GameOver/Completed").activeSelf);
             Assert.Equal(Menu<GameOverMenuPresenter>().completedColor, ScoreText.color);
+            Assert.Contains("stars 1, completed plank", Printed(Program.Show));
 
             StartGame();
             Assert.Equal(score, Stats.SurikenHighScoreRP.Value);
@@ -57,6 +57,7 @@ namespace Game.Tests
             Assert.Equal(total, Stats.DzenHighScoreRP.Value);
             Assert.Equal(1, Stats.DzenLevelGameCountRP.Value);
             Assert.False(Engine.Find("GUI/GameOver/Completed").activeSelf);
+            Assert.Contains("stars 0" + Environment.NewLine, Printed(Program.Show));
             Assert.NotEqual(Menu<GameOverMenuPresenter>().completedColor, ScoreText.color);
             Assert.DoesNotContain("stars_gained", printed);
         }
@@ -175,17 +176,6 @@ namespace Game.Tests
                 }
             }
             return null;
-        }
-
-        /// <summary>What the game prints (the analytics lines) while the action runs.</summary>
-        private static string Printed(Action action)
-        {
-            var before = Console.Out;
-            var writer = new StringWriter();
-            Console.SetOut(writer);
-            try { action(); }
-            finally { Console.SetOut(before); }
-            return writer.ToString();
         }
     }
 }

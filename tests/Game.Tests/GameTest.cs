@@ -53,6 +53,17 @@ namespace Game.Tests
 
         protected static T Menu<T>() where T : GraphicsInterface.Menu.Base.GUIMenuPresenterBase => GUIManager.Instance.GetMenu<T>();
 
+        /// <summary>What the game, or the start, prints while the action runs.</summary>
+        protected static string Printed(Action action)
+        {
+            var before = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(writer);
+            try { action(); }
+            finally { Console.SetOut(before); }
+            return writer.ToString();
+        }
+
         public void Dispose()
         {
             var errors = Engine.Errors.ToArray();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GraphicsInterface.Menu.LevelSelection;
 using GraphicsInterface.Menu.Settings;
 using GraphicsInterface.Menu.Store;
@@ -86,23 +85,6 @@ namespace Game.Tests
             var hazards = HazardManager.Instance;
             Assert.Same(hazards.RoundsToPlay[0], hazards.CurrentRound.Value);
             return string.Join(",", Array.ConvertAll(hazards.RoundsToPlay, r => r.description));
-        }
-
-        /// <summary>Runs the action with the console captured, and returns what it printed.</summary>
-        private static string Printed(Action action)
-        {
-            var original = Console.Out;
-            var writer = new StringWriter();
-            Console.SetOut(writer);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(original);
-            }
-            return writer.ToString();
         }
     }
 }
