@@ -124,8 +124,7 @@ namespace Game.Tests
             var first = Hazards;
             Engine.Back();
             Tap("GUI/Pause/Restart");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null && Hazards != first
-                && Hazards.ManagerState.Value == HazardManager.HazardManagerState.Running, 10), "the arena did not restart");
+            Assert.True(Engine.WaitUntil(() => RoundRunning() && Hazards != first, 10), "the arena did not restart");
             var attacks = first.AttackCount.Value;
             Engine.Wait(3);
             Assert.Equal(attacks, first.AttackCount.Value);

@@ -44,10 +44,13 @@ namespace Game.Tests
         {
             Tap("GUI/MainMenu/Start");
             Tap("GUI/LevelSelection/" + level + "/Play");
-            Assert.True(Engine.WaitUntil(() => Engine.Find("HazardManager") != null
-                && HazardManager.Instance.ManagerState.Value == HazardManager.HazardManagerState.Running, 10), "the round did not start");
+            Assert.True(Engine.WaitUntil(RoundRunning, 10), "the round did not start");
             return HazardManager.Instance;
         }
+
+        /// <summary>True once the arena's HazardManager is loaded and its round is under way.</summary>
+        protected static bool RoundRunning() => Engine.Find("HazardManager") != null
+            && HazardManager.Instance.ManagerState.Value == HazardManager.HazardManagerState.Running;
 
         protected static void Tap(string path) => Assert.True(Engine.Tap(path), "cannot tap " + path);
 
