@@ -26,9 +26,10 @@ namespace Achievements {
             IsAchieved = isAchieved;
             this.AchievementManager = achievementManager;
             // Subscribing only while not yet achieved means a flag that starts true never fires
-            // OnAchieved, so an unlock already held is not counted or logged again.
+            // OnAchieved, so an unlock already held is not counted or logged again. First ends the
+            // subscription at the unlock, so a flag that turns true again is not counted twice.
             if (!IsAchieved.Value)
-                IsAchieved.Where(achieved => achieved).Subscribe(_ => { OnAchieved(); });
+                IsAchieved.First(achieved => achieved).Subscribe(_ => { OnAchieved(); });
         }
 
         protected AchievementManager AchievementManager { get; set; }

@@ -74,7 +74,7 @@ namespace Achievements
 
             #region Exploring
 
-            var isThatAll = playerStats.ExploredAchievementsCountRP.Select(count => count >= 19).ToReactiveProperty();
+            var isThatAll = playerStats.ExploredAchievementsCountRP.Select(count => count >= 15).ToReactiveProperty();
 
             #endregion
             // Several incremental achievements share one counter. For example, TimesDodgedRP at
@@ -110,10 +110,10 @@ namespace Achievements
                                                            "Play 500 times in total.", playerStats.TotalGamesCountRP, 500);
             var achievement15 = new IncrementalAchievement(this, "ACHIEVEMENT_ID_TRUE_FAN", "achievement_true_fan",
                                                            "Play 1000 times in total.", playerStats.TotalGamesCountRP, 1000);
-            // The 19 is compared with ExploredAchievementsCountRP, which only grows through
-            // OnAchieved, so it counts unlocks rather than registered entries.
+            // The 15 is compared with ExploredAchievementsCountRP, which only grows through
+            // OnAchieved, so it counts unlocks: those of the 15 other achievements.
             var achievement16 = new IncrementalAchievement(this, "ACHIEVEMENT_ID_IS_THAT_ALL", "achievement_is_that_all",
-                                                           "Explore all achievements.", playerStats.ExploredAchievementsCountRP, 19);
+                                                           "Explore all achievements.", playerStats.ExploredAchievementsCountRP, 15);
             // Key with AchievementId because ReportProgress matches ids returned by the online
             // service against these keys.
             Achievements.Add(achievement1.AchievementId, achievement1);

@@ -11,14 +11,14 @@ namespace Achievements
     {
         public IncrementalAchievement(AchievementManager achievementManager, string achievementId, string name, string description,
                                       IntReactiveProperty currentSteps, int totalSteps)
-            : base(achievementManager, achievementId, name, description)
+            : base(achievementManager, achievementId, name, description, new BoolReactiveProperty(currentSteps.Value >= totalSteps))
         {
             CurrentSteps = currentSteps;
             Description = description;
             TotalSteps = totalSteps;
             // First completes after the first value at or above totalSteps, so the flag is set
-            // only once. If the counter already meets the threshold, it is set during
-            // construction.
+            // only once. A counter that already meets the threshold starts the flag true, so an
+            // unlock already held is not counted or logged again.
             currentSteps.First(steps => steps >= totalSteps).Subscribe(_ => { IsAchieved.Value = true; });
         }
 

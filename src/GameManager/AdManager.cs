@@ -107,8 +107,12 @@ namespace GameManager
                 DestroyInterstitial();
             };
 
-            // Closing the ad loads the next one, so it is ready for the following call.
-            _interstitialAd.OnAdClosed += (sender, args) => RequestInterstitial();
+            // Closing the ad releases it and loads the next one, so it is ready for the following call.
+            _interstitialAd.OnAdClosed += (sender, args) =>
+            {
+                DestroyInterstitial();
+                RequestInterstitial();
+            };
         }
 
         public void RequestRewardedVideo()
@@ -166,9 +170,11 @@ namespace GameManager
 
         public void ShowRewardedVideo()
         {
-            // If the video is not loaded, nothing is shown and no new request is made here.
+            // Before Start has taken the video instance, this takes it and only requests a video; a
+            // video that is not loaded is neither shown nor requested here.
             if (_rewardedVideoAd == null)
             {
+                _rewardedVideoAd = RewardBasedVideoAd.Instance;
                 RequestRewardedVideo();
                 return;
             }

@@ -157,9 +157,6 @@ namespace Player
         /// </summary>
         public void Initialize()
         {
-            // Overwrites whatever value was loaded, so this count always starts at 5 after
-            // Initialize.
-            ExploredAchievementsCount = 5;
             ExploredAchievementsCountRP = new IntReactiveProperty(ExploredAchievementsCount);
             ExploredAchievementsCountRP.Subscribe(_ => { ExploredAchievementsCount = ExploredAchievementsCountRP.Value; });
 

@@ -61,6 +61,13 @@ namespace Spawnables {
     
     protected virtual void CustomStart(){}
 
+    // The manager outlives its spawnables, so each one drops its handler when it is destroyed.
+    private void OnDestroy() {
+      if (hazardManager != null) {
+        hazardManager.PlayerSpawned -= HazardManagerOnPlayerSpawned;
+      }
+    }
+
     private void HazardManagerOnPlayerSpawned() {
       if (hazardManager != null) {
         player = hazardManager.CurrentPlayerObject.Value.GetComponent<PlayerController>();

@@ -369,6 +369,8 @@ namespace UnityEngine
             {
                 case GameObject go:
                     foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+                    foreach (var c in go.components.ToList())
+                        if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
                     foreach (var c in go.components) c.destroyed = true;
                     go.destroyed = true;
                     go.transform.parent?.children.Remove(go.transform);

@@ -127,6 +127,26 @@ namespace Game.Tests
 
             Assert.True(businessman.IsAchieved.Value);
             Assert.Equal(explored + 1, Stats.ExploredAchievementsCountRP.Value);
+            Data.GoldRP.Value = 4000;
+            Data.GoldRP.Value = 5000;
+            Assert.Equal(explored + 1, Stats.ExploredAchievementsCountRP.Value);
+            Stats.TotalDeathsRP.Value = 30;
+            Assert.Equal(explored + 2, Stats.ExploredAchievementsCountRP.Value);
+
+            Stats.TimesDodgedRP.Value = 10000;
+            Stats.GoldSpentRP.Value = 10000;
+            Stats.DzenHighScoreRP.Value = 1000000;
+            Stats.SurikenLevelGameCountRP.Value = 50;
+            Stats.CanonLevelGameCountRP.Value = 50;
+            Stats.FlameLevelGameCountRP.Value = 50;
+            Stats.DzenLevelGameCountRP.Value = 850;
+            var all = Singleton<AchievementManager>.Instance.Achievements;
+            Assert.All(all.Values, a => Assert.True(a.IsAchieved.Value, a.AchievementId));
+            Assert.Equal(explored + all.Count, Stats.ExploredAchievementsCountRP.Value);
+
+            GameLogicController.Instance.SaveGame();
+            StartGame();
+            Assert.Equal(explored + all.Count, Stats.ExploredAchievementsCountRP.Value);
         }
 
         [Theory]

@@ -165,6 +165,14 @@ namespace Game.Tests
             second.disabled = true;
             Assert.Same(first, getter.GetAttackType(types));
             Assert.Same(first, getter.GetAttackType(types));
+
+            second.disabled = false;
+            (first.executionOrder, second.executionOrder) = (1, 2);
+            getter = new OrderExecutionGetter();
+            Assert.Equal(new[] { first, second, first }, Enumerable.Range(0, 3).Select(_ => getter.GetAttackType(types)));
+            (first.executionOrder, second.executionOrder) = (0, 0);
+            getter = new OrderExecutionGetter();
+            Assert.Equal(new[] { second, second, second }, Enumerable.Range(0, 3).Select(_ => getter.GetAttackType(types)));
         }
 
         [Fact]

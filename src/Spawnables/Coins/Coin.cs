@@ -54,9 +54,10 @@ namespace Spawnables.Coins
                 // Adds to gold through the reactive property, so subscribers see the change.
                 gold.Value += goldAmount;
                 coinRenderer.enabled = false;
+                boxCollider2D.enabled = false;
                 coinSound.Play();
-                // Hidden at once but destroyed only after the sound finishes, so the audio is not
-                // cut off.
+                // Hidden and no longer collectable at once, but destroyed only after the sound
+                // finishes, so the audio is not cut off.
                 Destroy(gameObject, coinSound.clip.length);
             }
         }

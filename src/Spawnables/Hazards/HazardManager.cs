@@ -142,8 +142,7 @@ namespace Spawnables.Hazards {
     }
 
     public IEnumerator SpawnWaves() {
-      // Yielding a float waits one frame, not startWait seconds.
-      yield return startWait;
+      yield return new WaitForSeconds(startWait);
       ManagerState.Value = HazardManagerState.Running;
 
       // Runs until OnPlayerDead stops it; the only other end is object destruction.

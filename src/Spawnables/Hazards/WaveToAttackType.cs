@@ -10,9 +10,6 @@ namespace Spawnables.Hazards {
       RandomLineAttack
     }
 
-    /// <summary>
-    /// Stores only a runtime Type, which Unity does not serialize.
-    /// </summary>
-    public System.Type attackTypeEnum;
+    public HazardAttackTypeEnum attackTypeEnum;
   }
 }

@@ -6,9 +6,9 @@ namespace Assets.Scripts.GameManager
     using UnityEngine;
 
     /// <summary>
-    /// Needs an Animator, Rigidbody, 2D box collider and audio source on the same object.
+    /// Needs an Animator, 2D rigidbody, 2D box collider and audio source on the same object.
     /// </summary>
-    [RequireComponent(typeof(Animator), typeof(Rigidbody), typeof(BoxCollider2D))]
+    [RequireComponent(typeof(Animator), typeof(Rigidbody2D), typeof(BoxCollider2D))]
     [RequireComponent(typeof(AudioSource))]
     public class PlayerController : MonoBehaviour
     {

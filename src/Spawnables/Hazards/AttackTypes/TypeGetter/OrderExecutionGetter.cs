@@ -18,9 +18,11 @@ namespace Spawnables.Hazards.AttackTypes.TypeGetter {
       }
 
       if (firstAttack) {
-        firstAttack = false;
         // The highest order is cached at the start of each cycle and marks where the cycle ends.
         maxExecutionOrder = configurableAttackTypes.Max(at => at.executionOrder);
+        currentAttackOrder = configurableAttackTypes.First().executionOrder;
+        // When every type shares one order, the cycle ends with this first type.
+        firstAttack = currentAttackOrder == maxExecutionOrder;
 
         return configurableAttackTypes.First();
       }
