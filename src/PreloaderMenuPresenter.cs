@@ -19,6 +19,8 @@ public class PreloaderMenuPresenter : GUIMenuPresenterBase
 {
     AsyncOperation loadingOperation;
 
+    bool signInAnswered;
+
     public Text percentageText;
 
     public override void Init()
@@ -38,6 +40,8 @@ public class PreloaderMenuPresenter : GUIMenuPresenterBase
             connectionManager.Authenticate(
                 loggedIn =>
                     {
+                        this.signInAnswered = true;
+
                         if (loggedIn)
                         {
                             this.percentageText.text = "100%";
@@ -50,10 +54,16 @@ public class PreloaderMenuPresenter : GUIMenuPresenterBase
                         }
                     });
         }
+        else
+        {
+            // Already signed in, so there is no answer to wait for.
+            this.signInAnswered = true;
+            this.loadingOperation.allowSceneActivation = true;
+        }
 
-        // Runs even after a successful sign-in, so the failure popup can still appear after five
-        // seconds.
+        // The failure popup appears after five seconds only while sign-in has not answered.
         Observable.Timer(TimeSpan.FromSeconds(5d))
+            .Where(_ => !this.signInAnswered)
             .Subscribe(_ => this.FailedToLogin())
             .AddTo(this);
     }

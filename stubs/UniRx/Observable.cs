@@ -178,6 +178,12 @@ namespace UniRx
             return disposable;
         }
 
+        public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
+        {
+            container.Add(disposable);
+            return disposable;
+        }
+
         public static IObservable<Unit> OnClickAsObservable(this Button button) => Rx.Create<Unit>(observer =>
         {
             Action click = () => observer.OnNext(Unit.Default);

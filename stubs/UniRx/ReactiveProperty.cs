@@ -18,6 +18,35 @@ namespace UniRx
         public override string ToString() => "()";
     }
 
+    /// <summary>Disposables released together: Clear disposes the ones held and goes on taking new ones; after
+    /// Dispose, each one added is disposed at once.</summary>
+    public sealed class CompositeDisposable : IDisposable
+    {
+        private readonly List<IDisposable> disposables;
+        private bool disposed;
+
+        public CompositeDisposable(params IDisposable[] disposables) => this.disposables = new List<IDisposable>(disposables);
+
+        public void Add(IDisposable item)
+        {
+            if (disposed) item.Dispose();
+            else disposables.Add(item);
+        }
+
+        public void Clear()
+        {
+            var held = disposables.ToArray();
+            disposables.Clear();
+            foreach (var disposable in held) disposable.Dispose();
+        }
+
+        public void Dispose()
+        {
+            disposed = true;
+            Clear();
+        }
+    }
+
     /// <summary>Sends its value to each new subscriber, and later only changes.</summary>
     public class ReactiveProperty<T> : IObservable<T>
     {

@@ -447,7 +447,8 @@ namespace UnityEngine
                 frameDepth--;
             }
             FinishDestroysAndLoad();
-            foreach (var op in asyncLoads.ToList())
+            // Loads run one at a time, as the engine's do: one held at 0.9 keeps the later ones waiting.
+            foreach (var op in asyncLoads.Take(1).ToList())
             {
                 op.progress = Math.Min(0.9f, op.progress + 0.3f);
                 if (op.progress < 0.9f || !op.allowSceneActivation) continue;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Arena;
 using Assets.Scripts.GameManager;
 using Assets.Scripts.Hazards;
@@ -21,7 +22,8 @@ namespace Game.Tests
         public void OneStarSurikenGameShowsItsScoreStarAndCompletedLookAndIsSaved()
         {
             StartGame(0);
-            var printed = Printed(() => PlayLevel("Suriken", dodge: true));
+            var start = Time.unscaledTime;
+            var printed = Printed(() => PlayLevel("Suriken", dodge: true, pause: 60));
 
             var score = HazardManager.Instance.RoundsToPlay[0].Score.Value;
             Assert.InRange(score, 10, 24);
@@ -31,6 +33,8 @@ namespace Game.Tests
             Assert.True(Engine.Find("GUI/GameOver/Completed").activeSelf);
             Assert.Equal(Menu<GameOverMenuPresenter>().completedColor, ScoreText.color);
             Assert.Contains("stars 1, completed plank", Printed(Program.Show));
+            var duration = int.Parse(Regex.Match(printed, @"session_duration=(\d+)").Groups[1].Value);
+            Assert.InRange(duration, 60, Time.unscaledTime - start);
 
             StartGame();
             Assert.Equal(score, Stats.SurikenHighScoreRP.Value);
@@ -114,6 +118,7 @@ namespace Game.Tests
             Engine.Step(2);
 
             Assert.Equal("Couldn't retrieve video ad", Engine.Find("GUI/Popup/Text").GetComponent<Text>().text);
+            Assert.False(Engine.Find("GUI/Popup/Cancel").GetComponent<CanvasGroup>().blocksRaycasts);
             Tap("GUI/Popup/Ok/OK");
             Assert.Equal(gold, Data.GoldRP.Value);
         }
@@ -122,10 +127,17 @@ namespace Game.Tests
 
         private static bool ButtonsEnabled() => Engine.Find("GUI/GameOver/Exit")?.GetComponent<Selectable>().interactable == true;
 
-        /// <summary>Opens the level from the main menu and plays it until the game over screen's buttons unlock.</summary>
-        private static void PlayLevel(string level, bool dodge)
+        /// <summary>Opens the level from the main menu, pauses it for the given seconds, and plays it until the game
+        /// over screen's buttons unlock.</summary>
+        private static void PlayLevel(string level, bool dodge, float pause = 0)
         {
             OpenLevel(level);
+            if (pause > 0)
+            {
+                Engine.Back();
+                Engine.Wait(pause);
+                Tap("GUI/Pause/Resume");
+            }
             for (var frame = 0; !ButtonsEnabled(); frame++)
             {
                 Assert.True(frame < 600 * 60, "the game did not end");

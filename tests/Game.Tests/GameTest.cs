@@ -39,11 +39,12 @@ namespace Game.Tests
             Engine.Step();
         }
 
-        /// <summary>Opens the level from the main menu and runs frames until its first round is under way.</summary>
+        /// <summary>Opens the level from the main menu, by Replay once a score past its first star has replaced Play,
+        /// and runs frames until its first round is under way.</summary>
         protected static HazardManager OpenLevel(string level)
         {
             Tap("GUI/MainMenu/Start");
-            Tap("GUI/LevelSelection/" + level + "/Play");
+            if (!Engine.Tap("GUI/LevelSelection/" + level + "/Play")) Tap("GUI/LevelSelection/" + level + "/Replay");
             Assert.True(Engine.WaitUntil(RoundRunning, 10), "the round did not start");
             return HazardManager.Instance;
         }

@@ -58,7 +58,26 @@ namespace Game.Tests
             Assert.False(Engine.Tap("GUI/LevelSelection/Flame/Play"));
             Assert.False(Engine.Tap("GUI/LevelSelection/Dzen/Play"));
             Tap("GUI/LevelSelection/Suriken/Play");
+            Tap("GUI/Popup/Cancel/Cancel");
+            Engine.Wait(1);
+            Assert.Null(Engine.Find("HazardManager"));
+            Tap("GUI/LevelSelection/Suriken/Play");
 
+            Assert.Equal("Suriken", ArenaRounds());
+        }
+
+        [Fact]
+        public void ScorePastTheFirstStarReplacesPlayWithReplay()
+        {
+            StartGame();
+            Stats.SurikenHighScoreRP.Value = 11;
+            Assets.Scripts.GameManager.GameLogicController.Instance.SaveGame();
+
+            StartGame();
+            Tap("GUI/MainMenu/Start");
+
+            Assert.False(Engine.Find("GUI/LevelSelection/Suriken/Play").activeSelf);
+            Tap("GUI/LevelSelection/Suriken/Replay");
             Assert.Equal("Suriken", ArenaRounds());
         }
 

@@ -61,6 +61,10 @@ namespace Game.Tests
             Tap("GUI/Popup/YesNo/Yes");
             Assert.False(Social.localUser.authenticated);
             Assert.False(Singleton<ConnectionManager>.Instance.ConnectedRP.Value);
+
+            Tap("GUI/Settings/RestoreDefaults");
+            Tap("GUI/Popup/YesNo/No");
+            Assert.False(Social.localUser.authenticated);
         }
 
         [Fact]

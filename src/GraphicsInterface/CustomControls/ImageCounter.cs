@@ -39,7 +39,7 @@ namespace GraphicsInterface.CustomControls
 
             // Subscribing already fires Refresh once, since a ReactiveProperty emits its current
             // value, so the call below draws the same state again.
-            currentItemsCountIntReactiveProperty.Subscribe(_ => Refresh());
+            currentItemsCountIntReactiveProperty.Subscribe(_ => Refresh()).AddTo(this);
             Refresh();
         }
 

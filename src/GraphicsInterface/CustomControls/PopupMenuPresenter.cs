@@ -35,7 +35,13 @@ namespace GraphicsInterface.CustomControls {
 		public CanvasGroup okCanvasGroup;
 		public CanvasGroup cancelCanvasGroup;
 
-		public override void Init() { }
+		// The shown popup's timeout and button handlers, released when it closes or another popup
+		// replaces it, so a click or a timeout reaches only the current callback.
+		private readonly CompositeDisposable popupSubscriptions = new CompositeDisposable();
+
+		public override void Init() {
+			popupSubscriptions.AddTo(this);
+		}
 
 		/// <summary>
 		/// A timeoutSeconds of zero or less means the popup stays until a button is pressed;
@@ -44,10 +50,15 @@ namespace GraphicsInterface.CustomControls {
 		public void ShowPopup(string message, Action<PopupResult> callback = null, int timeoutSeconds = 0, Buttons popupButtons = Buttons.OK) {
 			popupText.text = message;
 
+			// A popup shown over another one drops the earlier one's handlers and button group.
+			popupSubscriptions.Clear();
+			HideButtonGroup(yesNoCanvasGroup);
+			HideButtonGroup(okCanvasGroup);
+			HideButtonGroup(cancelCanvasGroup);
+
 			IDisposable subscriptionTimeout = null;
 
-			// The timer callback reports Timeout and calls Hide directly, so the button groups
-			// keep their current alpha and raycast state.
+			// The timer callback reports Timeout and closes the popup, hiding its button group too.
 			if(timeoutSeconds > 0) {
 				subscriptionTimeout = Observable
 					.Timer(TimeSpan.FromSeconds(timeoutSeconds))
@@ -56,9 +67,9 @@ namespace GraphicsInterface.CustomControls {
 							callback(PopupResult.Timeout);
 						}
 
-						Hide();
+						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 			}
 
 			// Each button subscription disposes the pending timer first, so a click and a timeout
@@ -75,7 +86,7 @@ namespace GraphicsInterface.CustomControls {
 
 						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 
 				yesButton
 					.OnClickAsObservable()
@@ -88,7 +99,7 @@ namespace GraphicsInterface.CustomControls {
 
 						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 
 				okButton
 					.OnClickAsObservable()
@@ -101,7 +112,7 @@ namespace GraphicsInterface.CustomControls {
 
 						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 
 				cancelButton
 					.OnClickAsObservable()
@@ -114,7 +125,7 @@ namespace GraphicsInterface.CustomControls {
 
 						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 			} else {
 				// Without a callback, every button just closes the popup through one shared
 				// command.
@@ -124,15 +135,15 @@ namespace GraphicsInterface.CustomControls {
 					.Subscribe(_ => {
 						ClosePopup();
 					})
-					.AddTo(this);
+					.AddTo(popupSubscriptions);
 
-				onPopupButtonClick.BindTo(yesButton);
-				onPopupButtonClick.BindTo(noButton);
-				onPopupButtonClick.BindTo(okButton);
-				onPopupButtonClick.BindTo(cancelButton);
+				onPopupButtonClick.BindTo(yesButton).AddTo(popupSubscriptions);
+				onPopupButtonClick.BindTo(noButton).AddTo(popupSubscriptions);
+				onPopupButtonClick.BindTo(okButton).AddTo(popupSubscriptions);
+				onPopupButtonClick.BindTo(cancelButton).AddTo(popupSubscriptions);
 			}
 
-			// Only the requested group is shown here; ClosePopup is what hides all three again.
+			// Only the requested group is shown here; ClosePopup, or the next popup, hides it again.
 			switch(popupButtons) {
 				case Buttons.OK:
 					ShowButtonGroup(okCanvasGroup);
@@ -156,6 +167,14 @@ namespace GraphicsInterface.CustomControls {
 		void HideButtonGroup(CanvasGroup group) {
 			group.alpha = 0;
 			group.blocksRaycasts = false;
+		}
+
+		/// <summary>
+		/// Hidden from outside too, the popup drops its pending timeout and button handlers.
+		/// </summary>
+		public override void Hide() {
+			popupSubscriptions.Clear();
+			base.Hide();
 		}
 
 		void ClosePopup() {

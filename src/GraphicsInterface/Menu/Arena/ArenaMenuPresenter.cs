@@ -40,7 +40,7 @@ namespace GraphicsInterface.Menu.Arena {
 		}
 		public override void LateInit()
 		{
-			FirebaseAnalytics.SetCurrentScreen("Arena", menuName);
+			FirebaseAnalytics.SetCurrentScreen("Arena", MenuName);
 
 			Player.PlayerData				playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
 			Player.Inventory.InventoryItemList	inventoryItems = playerData.Inventory.InventoryItemList;
@@ -102,7 +102,8 @@ namespace GraphicsInterface.Menu.Arena {
 									Vector2		position = hazardManager.CurrentPlayerObject.Value.GetComponent<PlayerController>().CurrentPosition.position;
 
 									Instantiate(speedBooster.Booster, position, Quaternion.identity);
-								});
+								})
+								.AddTo(this);
 								flashBoosterCommand.BindTo(flashBoosterPrefabPresenter.boosterButton)
 									.AddTo(this);
 
@@ -131,14 +132,16 @@ namespace GraphicsInterface.Menu.Arena {
 
 								shieldBoosterCommand.BindTo(shieldBoosterPrefabPresenter.boosterButton)
 									.AddTo(this);
-							});
+							})
+							.AddTo(this);
 
 			hazardManager.AttackCount
 				.Where(count => scoresToPost.Contains(count))
 				.Subscribe(_ => {
 					counterPrefab.counterText.text = hazardManager.AttackCount.Value.ToString();
 					counterPrefab.animator.SetTrigger("Score");
-				});
+				})
+				.AddTo(this);
 
 			// A SurikenHighScore of zero marks a first game; the tutorial runs until the player
 			// first reaches Moving.

@@ -39,9 +39,7 @@ namespace GraphicsInterface.Menu.Base
 
             if (CanvasGroup == null)
             {
-                // menuName is still null here unless MenuName was read earlier, so the message may
-                // show no name.
-                throw new Exception($"Canvas group not found on {menuName}");
+                throw new Exception($"Canvas group not found on {MenuName}");
             }
 
             // Subclasses may rely on CanvasGroup and RectTransform being assigned by the time Init
@@ -63,13 +61,11 @@ namespace GraphicsInterface.Menu.Base
         
         public virtual void Show()
         {
-            // menuName is read directly, so it is only set if MenuName was read first, as
-            // GUIManager does on registration.
-            if (menuName != "PopupMenuPresenter")
+            if (MenuName != "PopupMenuPresenter")
             {
-                var screenName = menuName.Replace("Presenter", string.Empty);
+                var screenName = MenuName.Replace("Presenter", string.Empty);
                 
-                FirebaseAnalytics.SetCurrentScreen(screenName, menuName);
+                FirebaseAnalytics.SetCurrentScreen(screenName, MenuName);
             }
             
             // The three steps run in sequence: OnShowing finishes before the group becomes

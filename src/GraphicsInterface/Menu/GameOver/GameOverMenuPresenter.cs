@@ -95,8 +95,8 @@ namespace GraphicsInterface.Menu.GameOver
         {
             SetupCountdown();
             
-            // The modulo keeps only the seconds part: a 125 second game reports 5.
-            gameDurationSeconds = (int)(Time.unscaledTime - startTime) % 60;
+            // Whole seconds since the arena opened: a 125 second game reports 125.
+            gameDurationSeconds = (int)(Time.unscaledTime - startTime);
 
             ChangeCompletionStatus(rounds);
 
@@ -338,13 +338,23 @@ namespace GraphicsInterface.Menu.GameOver
             var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
             var adManager = Singleton<AdManager>.Instance;
 
-            // OnAdRewarded stays attached so the reward can still arrive while the video plays.
+            // OnAdRewarded stays attached so the reward can still arrive while the video plays, and
+            // goes when the video closes, rewarded or not.
             adManager.OnAdLoaded -= AdLoaded;
             adManager.OnAdFailedToLoad -= AdFailedToLoad;
+            adManager.OnAdClosed += AdClosed;
 
             popupPresenter.Hide();
 
             adManager.ShowRewardedVideo();
+        }
+
+        private void AdClosed(object sender, EventArgs e)
+        {
+            var adManager = Singleton<AdManager>.Instance;
+
+            adManager.OnAdRewarded -= AdRewarded;
+            adManager.OnAdClosed -= AdClosed;
         }
 
         private void AdFailedToLoad(object sender, AdFailedToLoadEventArgs e)

@@ -19,11 +19,12 @@ namespace GraphicsInterface.Menu.GameOver
         }
         
         /// <summary>
-        /// The trigger fires whatever isBeaten is.
+        /// The trigger fires only when the high score was beaten.
         /// </summary>
         public void HighScoreBeaten(bool isBeaten)
         {
-            Animator.SetTrigger(ShareTriggerName);
+            if (isBeaten)
+                Animator.SetTrigger(ShareTriggerName);
         }
     }
 }

@@ -122,12 +122,13 @@ namespace GraphicsInterface.Menu.LevelSelection
 
         /// <summary>
         /// Can run several times, because the selection menu calls it on every qualifying score
-        /// emission; each call repeats the same assignments.
+        /// emission; each call repeats the same assignments, and the play button stays hidden once
+        /// the replay button has replaced it.
         /// </summary>
         public void Unlock()
         {
             this.lockImage.enabled = false;
-            this.playButton.gameObject.SetActive(true);
+            this.playButton.gameObject.SetActive(!this.replayButton.gameObject.activeSelf);
 
             this.descriptionText.text = this.description;
         }

@@ -62,7 +62,12 @@ namespace GraphicsInterface.Menu.LevelSelection
                             0,
                             PopupMenuPresenter.Buttons.Cancel);
 
-                        this.StartCoroutine(this.LoadLevelCoroutine("Arena"));
+                        // A held load blocks every later one, so a load cancelled earlier is let
+                        // through again rather than started anew.
+                        if (this.loadingOperation != null && !this.loadingOperation.isDone)
+                            this.loadingOperation.allowSceneActivation = true;
+                        else
+                            this.StartCoroutine(this.LoadLevelCoroutine("Arena"));
                     })
                 .AddTo(this);
 
