@@ -69,12 +69,7 @@ namespace Game.Tests
         [Fact]
         public void ScorePastTheFirstStarReplacesPlayWithReplay()
         {
-            StartGame();
-            Stats.SurikenHighScoreRP.Value = 11;
-            Assets.Scripts.GameManager.GameLogicController.Instance.SaveGame();
-
-            StartGame();
-            Tap("GUI/MainMenu/Start");
+            OpenLevelsAfterSavedSurikenScore(11);
 
             Assert.False(Engine.Find("GUI/LevelSelection/Suriken/Play").activeSelf);
             Tap("GUI/LevelSelection/Suriken/Replay");
@@ -84,17 +79,23 @@ namespace Game.Tests
         [Fact]
         public void SurikenOneStarScoreUnlocksCannonOnTheNextStart()
         {
+            OpenLevelsAfterSavedSurikenScore(10);
+
+            Assert.False(Engine.Tap("GUI/LevelSelection/Flame/Play"));
+            Tap("GUI/LevelSelection/Cannon/Play");
+            Assert.Equal("Cannon", ArenaRounds());
+        }
+
+        /// <summary>Saves the Suriken high score, starts the game again and opens the level selection.</summary>
+        private static void OpenLevelsAfterSavedSurikenScore(int score)
+        {
             StartGame();
-            Stats.SurikenHighScoreRP.Value = 10;
+            Stats.SurikenHighScoreRP.Value = score;
             Assets.Scripts.GameManager.GameLogicController.Instance.SaveGame();
             Assert.Empty(Engine.Errors);
 
             StartGame();
             Tap("GUI/MainMenu/Start");
-
-            Assert.False(Engine.Tap("GUI/LevelSelection/Flame/Play"));
-            Tap("GUI/LevelSelection/Cannon/Play");
-            Assert.Equal("Cannon", ArenaRounds());
         }
 
         /// <summary>Waits for the arena to load and names the rounds it plays, the current one first.</summary>
