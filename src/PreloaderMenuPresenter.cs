@@ -35,7 +35,7 @@ public class PreloaderMenuPresenter : GUIMenuPresenterBase
 
         if (!Social.localUser.authenticated)
         {
-            ConnectionManager connectionManager = GameManager.Singleton<ConnectionManager>.Instance;
+            ConnectionManager connectionManager = ConnectionManager.Instance;
 
             connectionManager.Authenticate(
                 loggedIn =>

@@ -103,7 +103,7 @@ namespace Player
                 // Hash 0 means none is selected, and the last value stays in place.
                 if (SelectedPlayerHash != 0)
                 {
-                    var storemanager = GameManager.Singleton<StoreManager>.Instance;
+                    var storemanager = StoreManager.Instance;
                     var character = (CharacterStoreItem) storemanager
                         .GetCollectionOfType<CharacterStoreItem>()
                         .storeItems
@@ -138,7 +138,7 @@ namespace Player
 
                 if (SelectedBackgroundHash != 0)
                 {
-                    var storemanager = GameManager.Singleton<StoreManager>.Instance;
+                    var storemanager = StoreManager.Instance;
                     var character = (BackgroundStoreItem) storemanager
                         .GetCollectionOfType<BackgroundStoreItem>()
                         .storeItems
@@ -182,7 +182,7 @@ namespace Player
             PlayerStats.Initialize();
             Inventory.InventoryItemList.InventoryItems.ForEach(item => item.Initialize());
 
-            StoreManager storeManager = GameManager.Singleton<StoreManager>.Instance;
+            StoreManager storeManager = StoreManager.Instance;
 
             CharacterStoreItemCollection charCollection =
                 (CharacterStoreItemCollection) storeManager.GetCollectionOfType<CharacterStoreItem>();

@@ -13,7 +13,7 @@ namespace Player
         /// </summary>
         public void Die(PlayerController playerController, string deathAnimationTriggerName)
         {
-            PlayerStats playerStats = GameManager.Singleton<GameLogicController>.Instance.PlayerData.PlayerStats;
+            PlayerStats playerStats = GameLogicController.Instance.PlayerData.PlayerStats;
 
             playerController.animator.SetTrigger(deathAnimationTriggerName);
 

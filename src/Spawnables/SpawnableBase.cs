@@ -45,7 +45,7 @@ namespace Spawnables {
       rigidBody = GetComponent<Rigidbody2D>();
       spriteRenderer = GetComponentInChildren<SpriteRenderer>();
       boxCollider2D = GetComponent<BoxCollider2D>();
-      hazardManager = global::GameManager.Singleton<HazardManager>.Instance;
+      hazardManager = HazardManager.Instance;
       hazardManager.PlayerSpawned += HazardManagerOnPlayerSpawned;
       
       // Needs a current player object; spawning before the first player exists throws.

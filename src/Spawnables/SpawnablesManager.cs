@@ -19,7 +19,7 @@ namespace Spawnables
 
         private void Start()
         {
-            hazardManager = global::GameManager.Singleton<HazardManager>.Instance;
+            hazardManager = HazardManager.Instance;
             hazardManager.OnWaveSpawn += Spawn;
         }
 

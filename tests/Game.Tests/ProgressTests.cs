@@ -60,7 +60,7 @@ namespace Game.Tests
             Tap("GUI/Settings/PlayServices");
             Tap("GUI/Popup/YesNo/Yes");
             Assert.False(Social.localUser.authenticated);
-            Assert.False(Singleton<ConnectionManager>.Instance.ConnectedRP.Value);
+            Assert.False(ConnectionManager.Instance.ConnectedRP.Value);
 
             Tap("GUI/Settings/RestoreDefaults");
             Tap("GUI/Popup/YesNo/No");
@@ -89,7 +89,7 @@ namespace Game.Tests
             OpenLevel("Suriken");
             var player = HazardManager.Instance.CurrentPlayerObject.Value.GetComponent<PlayerController>();
             Engine.Step();
-            var samurai = (CharacterStoreItem)Singleton<StoreManager>.Instance.GetCollectionOfType<CharacterStoreItem>().storeItems.Single(i => i.hash == 1002);
+            var samurai = (CharacterStoreItem)StoreManager.Instance.GetCollectionOfType<CharacterStoreItem>().storeItems.Single(i => i.hash == 1002);
             Assert.Same(samurai.Animator, player.animator.runtimeAnimatorController);
             Assert.Equal(samurai.moveColor, player.moveSpriteRenderer.color);
             Assert.Equal("1", Engine.Find("GUI/Arena/Flash/Count").GetComponent<Text>().text);
@@ -123,7 +123,7 @@ namespace Game.Tests
         {
             StartGame();
             var explored = Stats.ExploredAchievementsCountRP.Value;
-            var businessman = Singleton<AchievementManager>.Instance.Achievements["ACHIEVEMENT_ID_BUSINESSMAN"];
+            var businessman = AchievementManager.Instance.Achievements["ACHIEVEMENT_ID_BUSINESSMAN"];
             Data.GoldRP.Value = 4999;
             Assert.False(businessman.IsAchieved.Value);
 
@@ -144,7 +144,7 @@ namespace Game.Tests
             Stats.CanonLevelGameCountRP.Value = 50;
             Stats.FlameLevelGameCountRP.Value = 50;
             Stats.DzenLevelGameCountRP.Value = 850;
-            var all = Singleton<AchievementManager>.Instance.Achievements;
+            var all = AchievementManager.Instance.Achievements;
             Assert.All(all.Values, a => Assert.True(a.IsAchieved.Value, a.AchievementId));
             Assert.Equal(explored + all.Count, Stats.ExploredAchievementsCountRP.Value);
 

@@ -30,7 +30,7 @@ namespace Game.Tests
             return OpenLevel("Suriken");
         }
 
-        protected static BoosterStoreItem Shield => (BoosterStoreItem)GameManager.Singleton<StoreManager>.Instance
+        protected static BoosterStoreItem Shield => (BoosterStoreItem)StoreManager.Instance
             .GetCollectionOfType<BoosterStoreItem>().storeItems.Single(i => i.productName == "Shield");
     }
 

@@ -30,7 +30,7 @@ namespace Player.Inventory
 
         public override CountableInventoryItem Initialize()
         {
-            var storeManager = GameManager.Singleton<StoreManager>.Instance;
+            var storeManager = StoreManager.Instance;
             Booster = ((BoosterStoreItem) storeManager
                 .GetCollectionOfType<BoosterStoreItem>()
                 .storeItems

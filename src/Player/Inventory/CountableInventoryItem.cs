@@ -77,7 +77,7 @@ namespace Player.Inventory
         public virtual void IncrementCount()
         {
             Count.Value += 1;
-            GameManager.Singleton<GameLogicController>.Instance.SaveGame();
+            GameLogicController.Instance.SaveGame();
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Player.Inventory
         public virtual void DecrementCount()
         {
             Count.Value -= 1;
-            GameManager.Singleton<GameLogicController>.Instance.SaveGame();
+            GameLogicController.Instance.SaveGame();
         }
     }
 }

@@ -145,7 +145,7 @@ namespace Assets.Scripts.GameManager
                 .AddTo(this);
 
             // Uses the selected character's animator, death sound and trail colour.
-            var selectedPlayer = global::GameManager.Singleton<GameLogicController>.Instance.PlayerData.SelectedPlayer;
+            var selectedPlayer = GameLogicController.Instance.PlayerData.SelectedPlayer;
 
             animator.runtimeAnimatorController = selectedPlayer.Value.Animator as RuntimeAnimatorController;
             audioSource.clip = selectedPlayer.Value.DeathSoundClip;
@@ -230,7 +230,7 @@ namespace Assets.Scripts.GameManager
                         animator.SetInteger("MoveDirection", (int) _moveDirection);
 
                         // Every started move counts as a dodge in the stats.
-                        global::GameManager.Singleton<GameLogicController>.Instance.PlayerData.PlayerStats.TimesDodgedRP.Value += 1;
+                        GameLogicController.Instance.PlayerData.PlayerStats.TimesDodgedRP.Value += 1;
                     }
                 }
                     break;

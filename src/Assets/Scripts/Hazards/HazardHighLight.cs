@@ -15,7 +15,7 @@ namespace Assets.Scripts.Hazards {
     /// attacksTillFadeOff have happened.
     /// </summary>
     private void Awake() {
-      _hazardManager = global::GameManager.Singleton<HazardManager>.Instance;
+      _hazardManager = HazardManager.Instance;
       _animator = GetComponent<Animator>();
 
       if (_hazardManager.AttackCount.Value < attacksTillFadeOff) {

@@ -30,7 +30,7 @@ namespace GraphicsInterface.Menu.Arena {
 		public Animator						tutorialAnimator;
 
 		public override void Init() {
-			Player.PlayerData		playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+			Player.PlayerData		playerData = GameLogicController.Instance.PlayerData;
 
 			// Per-game booster usage counters start at zero each time the arena opens.
 			playerData.PlayerStats.FlashPerksSpentForOneGame = 0;
@@ -42,9 +42,9 @@ namespace GraphicsInterface.Menu.Arena {
 		{
 			FirebaseAnalytics.SetCurrentScreen("Arena", MenuName);
 
-			Player.PlayerData				playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+			Player.PlayerData				playerData = GameLogicController.Instance.PlayerData;
 			Player.Inventory.InventoryItemList	inventoryItems = playerData.Inventory.InventoryItemList;
-			HazardManager			hazardManager = GameManager.Singleton<HazardManager>.Instance;
+			HazardManager			hazardManager = HazardManager.Instance;
 
 			Player.Inventory.BoosterInventoryItem		speedBooster = inventoryItems.GetBoosterItem<SpeedBooster>();
 
@@ -146,10 +146,10 @@ namespace GraphicsInterface.Menu.Arena {
 			// A SurikenHighScore of zero marks a first game; the tutorial runs until the player
 			// first reaches Moving.
 			if(playerData.PlayerStats.SurikenHighScore == 0) {
-				GameManager.Singleton<HazardManager>.Instance.CurrentPlayerObject
+				HazardManager.Instance.CurrentPlayerObject
 					.First(p => p != null)
 					.Subscribe(_ => {
-						PlayerController	playerController = GameManager.Singleton<HazardManager>.Instance.CurrentPlayerObject.Value.GetComponent<PlayerController>();
+						PlayerController	playerController = HazardManager.Instance.CurrentPlayerObject.Value.GetComponent<PlayerController>();
 
 						playerController.PlayerState
 							.First(state => state == PlayerController.State.Moving)

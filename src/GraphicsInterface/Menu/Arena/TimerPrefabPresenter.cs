@@ -36,7 +36,7 @@ namespace GraphicsInterface.Menu.Arena {
 				.AddTo(this);
 
 			// A current player object must exist when Launch is called.
-			HazardManager hazardManager = GameManager.Singleton<HazardManager>.Instance;
+			HazardManager hazardManager = HazardManager.Instance;
 
 			hazardManager.CurrentPlayerObject.Value.GetComponent<global::Assets.Scripts.GameManager.PlayerController>()
 				.Alive

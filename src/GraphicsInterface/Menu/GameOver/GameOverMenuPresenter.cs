@@ -62,7 +62,7 @@ namespace GraphicsInterface.Menu.GameOver
 
             _animator = GetComponent<Animator>();
 
-            var gameController = GameManager.Singleton<GameLogicController>.Instance;
+            var gameController = GameLogicController.Instance;
             // Gold at game start, so the amount earned this game is measured later against this
             // baseline.
             startGold = gameController.PlayerData.GoldRP.Value;
@@ -83,7 +83,7 @@ namespace GraphicsInterface.Menu.GameOver
             leaderBoardsButton.Initialize();
             leaderBoardsButton.OnClickAsObservable().Subscribe(_ =>
             {
-                GameManager.Singleton<ConnectionManager>.Instance.ShowLeaderBoardUI(leaderBoardId);
+                ConnectionManager.Instance.ShowLeaderBoardUI(leaderBoardId);
             }).AddTo(this);
         }
 
@@ -108,7 +108,7 @@ namespace GraphicsInterface.Menu.GameOver
             }
             else
             {
-                var playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+                var playerData = GameLogicController.Instance.PlayerData;
 
                 var currentScore = rounds[0].Score.Value;
                 // Either the rating prompt or an interstitial is shown, never both, then the
@@ -117,7 +117,7 @@ namespace GraphicsInterface.Menu.GameOver
                 {
                     if (!RateGame(currentScore))
                     {
-                        GameManager.Singleton<AdManager>.Instance.ShowInterstitial();
+                        AdManager.Instance.ShowInterstitial();
                     }
 
                     EnableButtons();
@@ -131,7 +131,7 @@ namespace GraphicsInterface.Menu.GameOver
 
         private IEnumerator ScoreTextAnimationCouroutine(IList<Round> rounds)
         {
-            var playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            var playerData = GameLogicController.Instance.PlayerData;
             
             var playerStats = playerData.PlayerStats;
             // Starts at 1 because the total is a product: rounds of 3, 4 and 5 give 60. A zero
@@ -154,7 +154,7 @@ namespace GraphicsInterface.Menu.GameOver
             {
                 if (!RateGame(currentScore))
                 {
-                    GameManager.Singleton<AdManager>.Instance.ShowInterstitial();
+                    AdManager.Instance.ShowInterstitial();
                 }
 
                 EnableButtons();
@@ -186,7 +186,7 @@ namespace GraphicsInterface.Menu.GameOver
         /// </summary>
         private bool RateGame(int currentScore)
         {
-            var gameController = GameManager.Singleton<GameLogicController>.Instance;
+            var gameController = GameLogicController.Instance;
 
             // The prompt appears only for scores at the three-star threshold or above, and only
             // while the controller allows rating.
@@ -227,7 +227,7 @@ namespace GraphicsInterface.Menu.GameOver
                 GameManager.SessionSettings.level.HighScoreRP.Value = currentScore;
             }
             
-            var controller = GameManager.Singleton<GameLogicController>.Instance;
+            var controller = GameLogicController.Instance;
             controller.SaveGame();
 
             // Earned-currency analytics are sent only when gold grew during the game.
@@ -236,7 +236,7 @@ namespace GraphicsInterface.Menu.GameOver
                 ReportVirtualCurrencyEarned(controller);
             }
 
-            GameManager.Singleton<AchievementManager>.Instance.ReportProgress();
+            AchievementManager.Instance.ReportProgress();
             
             // Always submits the stored high score, which may be from an earlier game, not this
             // game's score.
@@ -288,7 +288,7 @@ namespace GraphicsInterface.Menu.GameOver
         
         private void SetupCountdown()
         {
-            var playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            var playerData = GameLogicController.Instance.PlayerData;
             
             freeCoinsButton.BeginCountdown(playerData.LastFreeCoinsTime);
             // This handler is added each time SetupCountdown runs, so repeated calls would award
@@ -308,7 +308,7 @@ namespace GraphicsInterface.Menu.GameOver
             watchVideoButton.Initialize();
             watchVideoButton.OnClickAsObservable().Subscribe(_ =>
             {
-                var adManager = Singleton<AdManager>.Instance;
+                var adManager = AdManager.Instance;
                 var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
 
                 // Handlers are attached per request and detached on every outcome, so one click
@@ -336,7 +336,7 @@ namespace GraphicsInterface.Menu.GameOver
         private void AdLoaded(object sender, EventArgs e)
         {
             var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
-            var adManager = Singleton<AdManager>.Instance;
+            var adManager = AdManager.Instance;
 
             // OnAdRewarded stays attached so the reward can still arrive while the video plays, and
             // goes when the video closes, rewarded or not.
@@ -351,7 +351,7 @@ namespace GraphicsInterface.Menu.GameOver
 
         private void AdClosed(object sender, EventArgs e)
         {
-            var adManager = Singleton<AdManager>.Instance;
+            var adManager = AdManager.Instance;
 
             adManager.OnAdRewarded -= AdRewarded;
             adManager.OnAdClosed -= AdClosed;
@@ -360,7 +360,7 @@ namespace GraphicsInterface.Menu.GameOver
         private void AdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
         {
             var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
-            var adManager = Singleton<AdManager>.Instance;
+            var adManager = AdManager.Instance;
 
             adManager.OnAdLoaded -= AdLoaded;
             adManager.OnAdFailedToLoad -= AdFailedToLoad;
@@ -373,8 +373,8 @@ namespace GraphicsInterface.Menu.GameOver
 
         private void AdRewarded(object sender, GoogleMobileAds.Api.Reward e)
         {
-            var adManager = Singleton<AdManager>.Instance;
-            var controller = GameManager.Singleton<GameLogicController>.Instance;
+            var adManager = AdManager.Instance;
+            var controller = GameLogicController.Instance;
             var playerData = controller.PlayerData;
 
             adManager.OnAdLoaded -= AdLoaded;

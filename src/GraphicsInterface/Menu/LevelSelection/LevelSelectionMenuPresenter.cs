@@ -33,7 +33,7 @@ namespace GraphicsInterface.Menu.LevelSelection
                 .Subscribe(_ => { this.Hide(); })
                 .AddTo(this);
 
-            GameLogicController gameLogicController = GameManager.Singleton<GameLogicController>.Instance;
+            GameLogicController gameLogicController = GameLogicController.Instance;
             PlayerData dataManager = gameLogicController.PlayerData;
             PlayerStats stats = dataManager.PlayerStats;
 

@@ -30,7 +30,7 @@ namespace GraphicsInterface.Menu.Main
         public override void Init()
         {
             // Menu music is stopped on entering the main menu.
-            GameManager.Singleton<MusicManager>.Instance.Stop();
+            MusicManager.Instance.Stop();
 
             this.start.Initialize();
             this.start.OnClickAsObservable()
@@ -48,7 +48,7 @@ namespace GraphicsInterface.Menu.Main
 
             this.leaders.Initialize();
             this.leaders.OnClickAsObservable()
-                .Subscribe(_ => GameManager.Singleton<ConnectionManager>.Instance.ShowLeaderBoardUI())
+                .Subscribe(_ => ConnectionManager.Instance.ShowLeaderBoardUI())
                 .AddTo(this);
 
             this.settings.Initialize();
@@ -73,7 +73,7 @@ namespace GraphicsInterface.Menu.Main
                 .Subscribe(
                     _ =>
                     {
-                        ConnectionManager connectionManager = GameManager.Singleton<ConnectionManager>.Instance;
+                        ConnectionManager connectionManager = ConnectionManager.Instance;
 
                         // When already signed in, achievements open after a one-second delay
                         // instead of immediately.

@@ -33,15 +33,15 @@ namespace GraphicsInterface.Menu.Pause
             this.Animator = GetComponent<Animator>();
             this.IsPaused = new BoolReactiveProperty();
 
-            PlayerData playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            PlayerData playerData = GameLogicController.Instance.PlayerData;
             PlayerStats playerStats = playerData.PlayerStats;
 
-            AdManager adManager = GameManager.Singleton<AdManager>.Instance;
+            AdManager adManager = AdManager.Instance;
 
-            HazardManager hazardManager = GameManager.Singleton<HazardManager>.Instance;
+            HazardManager hazardManager = HazardManager.Instance;
 
             Observable.EveryUpdate()
-                .Where(_ => Input.GetButtonDown("Cancel") && GameManager.Singleton<HazardManager>.Instance.ManagerState.Value != HazardManager.HazardManagerState.GameOver)
+                .Where(_ => Input.GetButtonDown("Cancel") && HazardManager.Instance.ManagerState.Value != HazardManager.HazardManagerState.GameOver)
                 .Subscribe(_ => this.IsPaused.Value = true)
                 .AddTo(this);
 
@@ -52,13 +52,13 @@ namespace GraphicsInterface.Menu.Pause
                     {
                         // timeScale 0 freezes scaled-time gameplay while the menu is shown.
                         Time.timeScale = 0f;
-                        GameManager.Singleton<MusicManager>.Instance.Pause();
+                        MusicManager.Instance.Pause();
                         this.Show();
                     }
                     else
                     {
                         Time.timeScale = 1.0f;
-                        GameManager.Singleton<MusicManager>.Instance.Play();
+                        MusicManager.Instance.Play();
                         this.Hide();
                     }
                 }).AddTo(this);
@@ -98,7 +98,7 @@ namespace GraphicsInterface.Menu.Pause
                 .Subscribe(
                     _ =>
                     {
-                        GameManager.Singleton<MusicManager>.Instance.Stop();
+                        MusicManager.Instance.Stop();
 
                         playerStats.RestartsCount++;
                         
@@ -112,7 +112,7 @@ namespace GraphicsInterface.Menu.Pause
                         this.IsPaused.Value = false;
                         SceneManager.LoadScene("Menu");
 
-                        GameManager.Singleton<MusicManager>.Instance.Stop();
+                        MusicManager.Instance.Stop();
                     }).AddTo(this);
         }
     }

@@ -31,7 +31,7 @@ namespace GraphicsInterface.Menu.Settings
 
         public override void Init()
         {
-            PlayerData playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            PlayerData playerData = GameLogicController.Instance.PlayerData;
 
             this.soundsToggle.reactiveProperty = playerData.SoundsEnabledRP;
             this.musicToggle.reactiveProperty = playerData.MusicEnabledRP;
@@ -48,10 +48,10 @@ namespace GraphicsInterface.Menu.Settings
                     };
 
             // Toggle state follows ConnectedRP.
-            this.playServicesToggle.reactiveProperty = GameManager.Singleton<ConnectionManager>.Instance.ConnectedRP;
+            this.playServicesToggle.reactiveProperty = ConnectionManager.Instance.ConnectedRP;
             this.playServicesToggle.OnValueChanged += isOn =>
                 {
-                    ConnectionManager connectionManager = GameManager.Singleton<ConnectionManager>.Instance;
+                    ConnectionManager connectionManager = ConnectionManager.Instance;
                     PopupMenuPresenter popupMenu = GUIManager.Instance.GetMenu<PopupMenuPresenter>();
 
                     if (isOn)
@@ -79,7 +79,7 @@ namespace GraphicsInterface.Menu.Settings
                                     {
                                         if (result == PopupMenuPresenter.PopupResult.Yes)
                                         {
-                                            GameManager.Singleton<ConnectionManager>.Instance.SignOut();
+                                            ConnectionManager.Instance.SignOut();
                                         }
                                         else
                                         {
@@ -110,7 +110,7 @@ namespace GraphicsInterface.Menu.Settings
                     {
                         GUIManager.Instance.HideMenu(this);
                         // Settings are only saved on close.
-                        GameManager.Singleton<GameLogicController>.Instance.SaveGame();
+                        GameLogicController.Instance.SaveGame();
                     })
                 .AddTo(this);
 

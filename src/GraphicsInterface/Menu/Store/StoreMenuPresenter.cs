@@ -32,10 +32,10 @@ namespace GraphicsInterface.Menu.Store
             this.backButton.Initialize();
             this.backButton.OnClickAsObservable().Subscribe(_ => this.Hide()).AddTo(this);
 
-            PlayerData playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            PlayerData playerData = GameLogicController.Instance.PlayerData;
             playerData.GoldRP.SubscribeToText(this.goldText).AddTo(this);
 
-            StoreManager storeManager = GameManager.Singleton<StoreManager>.Instance;
+            StoreManager storeManager = StoreManager.Instance;
             this.AddItems(storeManager.GetCollectionOfType<CharacterStoreItem>(), this.charactersContainer);
             this.AddItems(storeManager.GetCollectionOfType<BackgroundStoreItem>(), this.backgroundsContainer);
             this.AddItems(storeManager.GetCollectionOfType<BoosterStoreItem>(), this.boostersContainer);
@@ -45,7 +45,7 @@ namespace GraphicsInterface.Menu.Store
 
         void AddItems(StoreItemCollection collection, Transform container)
         {
-            InventoryItemList inventoryItems = GameManager.Singleton<GameLogicController>.Instance.PlayerData.Inventory.InventoryItemList;
+            InventoryItemList inventoryItems = GameLogicController.Instance.PlayerData.Inventory.InventoryItemList;
 
             foreach (StoreItemBase item in collection.storeItems)
             {
@@ -68,7 +68,7 @@ namespace GraphicsInterface.Menu.Store
 
         void RefreshPrices()
         {
-            PlayerData playerData = GameManager.Singleton<GameLogicController>.Instance.PlayerData;
+            PlayerData playerData = GameLogicController.Instance.PlayerData;
 
             foreach (KeyValuePair<StoreItemBase, StoreItemPrefabPresenter> pair in this.itemPresenters)
             {
@@ -95,7 +95,7 @@ namespace GraphicsInterface.Menu.Store
         /// </summary>
         void Buy(StoreItemBase item)
         {
-            GameLogicController gameLogicController = GameManager.Singleton<GameLogicController>.Instance;
+            GameLogicController gameLogicController = GameLogicController.Instance;
             PlayerData playerData = gameLogicController.PlayerData;
             InventoryItemList inventoryItems = playerData.Inventory.InventoryItemList;
             PopupMenuPresenter popupMenu = GUIManager.Instance.GetMenu<PopupMenuPresenter>();

@@ -127,7 +127,7 @@ namespace Spawnables.Hazards.AttackTypes
         /// </summary>
         private void Awake()
         {
-            HazardManager = GameManager.Singleton<HazardManager>.Instance;
+            HazardManager = HazardManager.Instance;
             WaveAttackCount = minAttacksPerWave;
         }
 
