@@ -103,8 +103,8 @@ namespace Player
                 // Hash 0 means none is selected, and the last value stays in place.
                 if (SelectedPlayerHash != 0)
                 {
-                    var storemanager = StoreManager.Instance;
-                    var character = (CharacterStoreItem) storemanager
+                    var storeManager = StoreManager.Instance;
+                    var character = (CharacterStoreItem) storeManager
                         .GetCollectionOfType<CharacterStoreItem>()
                         .storeItems
                         .Single(i => i.hash == SelectedPlayerHash);
@@ -138,13 +138,13 @@ namespace Player
 
                 if (SelectedBackgroundHash != 0)
                 {
-                    var storemanager = StoreManager.Instance;
-                    var character = (BackgroundStoreItem) storemanager
+                    var storeManager = StoreManager.Instance;
+                    var background = (BackgroundStoreItem) storeManager
                         .GetCollectionOfType<BackgroundStoreItem>()
                         .storeItems
                         .Single(i => i.hash == SelectedBackgroundHash);
                     
-                    _selectedBackground.Value = character;
+                    _selectedBackground.Value = background;
                 }
 
 

@@ -78,7 +78,7 @@ namespace GraphicsInterface.Menu.Arena {
 								// at least one speed booster is owned.
 								ReactiveCommand		flashBoosterCommand = speedBooster.Count
 									.Select(count => count > 0)
-									.CombineLatest(newLifeCondition, (nullBooster, count) => nullBooster && count)
+									.CombineLatest(newLifeCondition, (count, nullBooster) => count && nullBooster)
 									.ToReactiveCommand();
 
 								// The round is captured once per player object, so analytics

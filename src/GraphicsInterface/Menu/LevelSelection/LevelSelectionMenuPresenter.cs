@@ -34,8 +34,8 @@ namespace GraphicsInterface.Menu.LevelSelection
                 .AddTo(this);
 
             GameLogicController gameLogicController = GameLogicController.Instance;
-            PlayerData dataManager = gameLogicController.PlayerData;
-            PlayerStats stats = dataManager.PlayerStats;
+            PlayerData playerData = gameLogicController.PlayerData;
+            PlayerStats stats = playerData.PlayerStats;
 
             ReactiveCommand<LevelPrefabPresenter> playCommand = new ReactiveCommand<LevelPrefabPresenter>();
 

@@ -20,7 +20,7 @@ namespace Spawnables.Hazards.AttackTypes
         /// Only this handler changes the multiplier, which falls by attackDelayReduceRate per
         /// attack down to 1.0.
         /// </summary>
-        private float highliterTimeMultiplier = 1.45f;
+        private float highlighterTimeMultiplier = 1.45f;
 
         private IPointsGetter _pointsGetter;
 
@@ -44,13 +44,13 @@ namespace Spawnables.Hazards.AttackTypes
                 firstSpawn = false;
             }
 
-            if (highliterTimeMultiplier - attackDelayReduceRate > 1.0f)
+            if (highlighterTimeMultiplier - attackDelayReduceRate > 1.0f)
             {
-                highliterTimeMultiplier -= attackDelayReduceRate;
+                highlighterTimeMultiplier -= attackDelayReduceRate;
             }
             else
             {
-                highliterTimeMultiplier = 1.0f;
+                highlighterTimeMultiplier = 1.0f;
             }
         }
 

@@ -13,12 +13,12 @@ namespace Spawnables.Hazards.AttackTypes.PointsGetter
         public SpawnPoint[] GetSpawnPoints(IEnumerable<SpawnPoint> spawnPoints, int hazardCount)
         {
             var resultSpawnPoints = new List<SpawnPoint>();
-            ChooseTwoRandomPoints(spawnPoints, resultSpawnPoints, hazardCount);
+            ChooseRandomPoints(spawnPoints, resultSpawnPoints, hazardCount);
 
             return resultSpawnPoints.ToArray();
         }
 
-        private void ChooseTwoRandomPoints(IEnumerable<SpawnPoint> spawnPoints,
+        private void ChooseRandomPoints(IEnumerable<SpawnPoint> spawnPoints,
             List<SpawnPoint> resultSpawnPoints, int hazardCount)
         {
             // A copy, so removing chosen points leaves the caller's collection untouched.
