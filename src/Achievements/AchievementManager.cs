@@ -24,27 +24,11 @@ namespace Achievements
             Achievements = new Dictionary<string, Achievement>();
             var playerData = GameLogicController.Instance.PlayerData;
             var playerStats = playerData.PlayerStats;
-            var playerInventory = playerData.Inventory;
-            var playerItems = playerData.Inventory.InventoryItemList;
-            #region Deaths
-
-            var lotOfDeaths = playerStats.TotalDeathsRP.Select(timesDied => timesDied >= 30).ToReactiveProperty();
-            #endregion
-
-            #region Dodging
-
-            var doYourBestAtDodging = playerStats.TimesDodgedRP.Select(timesDodged => timesDodged >= 5000).ToReactiveProperty();
-            var reactionOfAGorilla = playerStats.TimesDodgedRP.Select(timesDodged => timesDodged >= 10000).ToReactiveProperty();
-
-            #endregion
-
             #region Coins
 
             // Tracks the current gold balance, not a lifetime total, so the flag can go back to
             // false after spending. The unlock has already fired by then and is not undone.
             var enoughMoney = playerData.GoldRP.Select(gold => gold >= 5000).ToReactiveProperty();
-            var fatPockets = playerStats.GoldSpentRP.Select(spent => spent >= 5000).ToReactiveProperty();
-            var midas = playerStats.GoldSpentRP.Select(spent => spent >= 10000).ToReactiveProperty();
             #endregion
 
             #region Dzen score
@@ -54,27 +38,6 @@ namespace Achievements
             var bestOnTheBlock = playerStats.DzenHighScoreRP.Select(score => score >= 100000).ToReactiveProperty();
             var bestInTheClass = playerStats.DzenHighScoreRP.Select(score => score >= 500000).ToReactiveProperty();
             var bestInTheSchool = playerStats.DzenHighScoreRP.Select(score => score >= 1000000).ToReactiveProperty();
-
-            #endregion
-
-            #region Level games finished
-
-            var butchersDream = playerStats.SurikenLevelGameCountRP.Select(count => count >= 50).ToReactiveProperty();
-            var artilleryist = playerStats.CanonLevelGameCountRP.Select(count => count >= 50).ToReactiveProperty();
-            var inferno = playerStats.FlameLevelGameCountRP.Select(count => count >= 50).ToReactiveProperty();
-
-            #endregion
-
-            #region Games finished
-
-            var brandnew = playerStats.TotalGamesCountRP.Select(count => count >= 10).ToReactiveProperty();
-            var addictedToGame = playerStats.TotalGamesCountRP.Select(count => count >= 500).ToReactiveProperty();
-            var trueFan = playerStats.TotalGamesCountRP.Select(count => count >= 1000).ToReactiveProperty();
-            #endregion
-
-            #region Exploring
-
-            var isThatAll = playerStats.ExploredAchievementsCountRP.Select(count => count >= 15).ToReactiveProperty();
 
             #endregion
             // Several incremental achievements share one counter. For example, TimesDodgedRP at

@@ -41,7 +41,7 @@ namespace Achievements
 
             // For example, 3000 of 5000 steps gives 60.0. Past the threshold the value exceeds
             // 100.
-            var newPercentCompleted = (double) (100 * CurrentSteps.Value) / (double) TotalSteps;
+            var newPercentCompleted = (double) (100 * CurrentSteps.Value) / TotalSteps;
             // Only increases are sent, so progress on the service never moves backwards.
             if (newPercentCompleted > achievement.percentCompleted)
                 UnityEngine.Social.ReportProgress(AchievementId, newPercentCompleted, success => { });

@@ -8,10 +8,6 @@ using UnityEngine;
 
 namespace Firebase.RemoteConfig
 {
-    public class ConfigSettings
-    {
-    }
-
     public struct ConfigValue
     {
         private readonly string text;
@@ -30,8 +26,6 @@ namespace Firebase.RemoteConfig
         private static readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
 
         static FirebaseRemoteConfig() => Engine.Cleared += defaults.Clear;
-
-        public static ConfigSettings Settings { get; } = new ConfigSettings();
 
         public static void SetDefaults(IDictionary<string, object> values)
         {

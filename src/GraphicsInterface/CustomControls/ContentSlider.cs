@@ -24,7 +24,7 @@ namespace GraphicsInterface.CustomControls
                 nextItem = sliderItems[0];
 
             // The index wraps, so with 3 items it goes 0, 1, 2, 0.
-            currentItemIndex = sliderItems.Length > currentItemIndex + 1 ? currentItemIndex += 1 : 0;
+            currentItemIndex = sliderItems.Length > currentItemIndex + 1 ? currentItemIndex + 1 : 0;
 
             currentItem.bannerAnimator.SetTrigger("FadeOutTop");
             nextItem.bannerAnimator.SetTrigger("FadeInTop");

@@ -32,7 +32,6 @@ namespace GraphicsInterface.CustomControls
             // Each change in executability, either way, restores the default text after 100 ms.
             rc
                 .CanExecute
-                .Select(active => active)
                 .Delay(TimeSpan.FromMilliseconds(100))
                 .Subscribe(_ =>
                 {

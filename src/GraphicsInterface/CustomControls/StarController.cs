@@ -37,7 +37,6 @@ namespace GraphicsInterface.CustomControls {
 		}
 
 		IEnumerator CountTo(Text scoreText, int targetCount, System.Action callback) {
-			int score = 0;
 			float duration = 0;
 
 			// A score below one star counts for 0.2s, below two stars for 0.7s, otherwise for 2s.
@@ -59,8 +58,7 @@ namespace GraphicsInterface.CustomControls {
 			}
 
 			// The exact final value is written here before the callback.
-			score = targetCount;
-			scoreText.text = score.ToString();
+			scoreText.text = targetCount.ToString();
 			callback();
 		}
 

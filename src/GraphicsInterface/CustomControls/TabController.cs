@@ -15,11 +15,7 @@ namespace GraphicsInterface.CustomControls {
 		// Use this for initialization
 		void Start () {
 
-			foreach(TabItem tabItem in tabItems) {
-				// Local copy so each click handler captures its own tab rather than a shared loop
-				// variable.
-				TabItem currentItem = tabItem;
-
+			foreach(TabItem currentItem in tabItems) {
 				currentItem.headerButton.OnClickAsObservable().Subscribe(_ => {
 					currentItem.Activate();
 

@@ -60,10 +60,10 @@ namespace Spawnables.Hazards {
 
       // The session level lists indices into rounds; an out-of-range index throws here.
       var roundsToPlaySettings = GameManager.SessionSettings.level.roundsToPlay;
-      var roundsToPlayCoun = roundsToPlaySettings.Length;
-      RoundsToPlay = new Round[roundsToPlayCoun];
+      var roundsToPlayCount = roundsToPlaySettings.Length;
+      RoundsToPlay = new Round[roundsToPlayCount];
 
-      for (var i = 0; i < roundsToPlayCoun; i++) {
+      for (var i = 0; i < roundsToPlayCount; i++) {
         RoundsToPlay[i] = rounds[roundsToPlaySettings[i]];
       }
 
@@ -103,7 +103,7 @@ namespace Spawnables.Hazards {
     private void SpawnPlayer() {
       GameManager.MusicManager.Instance.Play();
       CurrentPlayerObject.Value = Instantiate(playerController.gameObject, grid.PlayerSpawnCell.position, Quaternion.identity);
-      player = CurrentPlayerObject.Value.gameObject.GetComponent<PlayerController>();
+      player = CurrentPlayerObject.Value.GetComponent<PlayerController>();
       player.CurrentPosition = grid.PlayerSpawnCell;
       // One death subscription is created per spawned player and triggers the move to the next
       // round.

@@ -106,7 +106,6 @@ namespace Assets.Scripts.GameManager
                 { "free_coins_amount", 400 },
                 { "ad_reward_amount", 700 }
             };
-            var settings = FirebaseRemoteConfig.Settings;
             // These defaults apply until fetched values replace them, and the keys must match
             // those read in AdManager.
             FirebaseRemoteConfig.SetDefaults(defaults);

@@ -147,7 +147,7 @@ namespace Assets.Scripts.GameManager
             // Uses the selected character's animator, death sound and trail colour.
             var selectedPlayer = GameLogicController.Instance.PlayerData.SelectedPlayer;
 
-            animator.runtimeAnimatorController = selectedPlayer.Value.Animator as RuntimeAnimatorController;
+            animator.runtimeAnimatorController = selectedPlayer.Value.Animator;
             audioSource.clip = selectedPlayer.Value.DeathSoundClip;
             moveSpriteRenderer.color = selectedPlayer.Value.moveColor;
         }

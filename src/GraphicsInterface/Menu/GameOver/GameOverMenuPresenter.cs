@@ -104,7 +104,7 @@ namespace GraphicsInterface.Menu.GameOver
             // round scores; a single round is reported directly.
             if (rounds.Count > 1)
             {
-                StartCoroutine(ScoreTextAnimationCouroutine(rounds));
+                StartCoroutine(ScoreTextAnimationCoroutine(rounds));
             }
             else
             {
@@ -129,11 +129,10 @@ namespace GraphicsInterface.Menu.GameOver
             }
         }
 
-        private IEnumerator ScoreTextAnimationCouroutine(IList<Round> rounds)
+        private IEnumerator ScoreTextAnimationCoroutine(IList<Round> rounds)
         {
             var playerData = GameLogicController.Instance.PlayerData;
             
-            var playerStats = playerData.PlayerStats;
             // Starts at 1 because the total is a product: rounds of 3, 4 and 5 give 60. A zero
             // round makes the total zero.
             var currentScore = 1;

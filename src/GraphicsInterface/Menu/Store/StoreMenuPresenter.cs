@@ -47,9 +47,8 @@ namespace GraphicsInterface.Menu.Store
         {
             InventoryItemList inventoryItems = GameLogicController.Instance.PlayerData.Inventory.InventoryItemList;
 
-            foreach (StoreItemBase item in collection.storeItems)
+            foreach (StoreItemBase currentItem in collection.storeItems)
             {
-                StoreItemBase currentItem = item;
                 StoreItemPrefabPresenter presenter = Instantiate(this.itemPrefab, container, false);
                 presenter.name = currentItem.productName;
                 presenter.nameText.text = currentItem.productName;

@@ -18,7 +18,7 @@ namespace Spawnables.Hazards.Object {
     public void Update() {
       // Returns while the object is active and time is left; otherwise it deactivates, once per
       // frame after expiry.
-      while (_collider.gameObject.activeSelf && colliderTime > Time.time - _startTime) {
+      if (_collider.gameObject.activeSelf && colliderTime > Time.time - _startTime) {
         return;
       }
       _collider.gameObject.SetActive(false);
