@@ -1,3 +1,4 @@
+using Assets.Scripts.GameManager;
 using UnityEngine;
 
 namespace Arena
@@ -9,7 +10,7 @@ namespace Arena
 		/// </summary>
 		void OnTriggerExit2D(Collider2D other)
 		{
-            if(!other.CompareTag("Player"))
+            if(!other.CompareTag(PlayerController.Tag))
                 Destroy(other.gameObject);
 		}
 

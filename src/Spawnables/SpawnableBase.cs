@@ -24,7 +24,7 @@ namespace Spawnables {
     protected IList<Cell> Cells {
       get {
         if (grid == null) {
-          grid = GameObject.FindGameObjectWithTag("Grid").GetComponent<Grid>();
+          grid = GameObject.FindGameObjectWithTag(Grid.Tag).GetComponent<Grid>();
         }
         // Built once from the grid and cached for the object's lifetime.
         return cells ?? (cells = grid.Cells.Cast<Cell>().ToList());
@@ -41,7 +41,7 @@ namespace Spawnables {
     public virtual IEnumerator LifePeriod => lifePeriod ?? (lifePeriod = StartLifePeriod());
 
     private void Start() {
-      grid = GameObject.FindGameObjectWithTag("Grid").GetComponent<Grid>();
+      grid = GameObject.FindGameObjectWithTag(Grid.Tag).GetComponent<Grid>();
       rigidBody = GetComponent<Rigidbody2D>();
       spriteRenderer = GetComponentInChildren<SpriteRenderer>();
       boxCollider2D = GetComponent<BoxCollider2D>();

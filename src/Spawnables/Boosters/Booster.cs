@@ -31,7 +31,7 @@ namespace Spawnables.Boosters
 
         protected virtual void OnTriggerEnter2D(Collider2D other)
         {
-            if (other.gameObject.CompareTag("Player"))
+            if (other.gameObject.CompareTag(PlayerController.Tag))
             {
                 player = other.gameObject.GetComponent<Assets.Scripts.GameManager.PlayerController>();
                 // The earlier booster is ended first, so its effects do not stack with this one.

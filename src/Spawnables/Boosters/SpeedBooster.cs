@@ -2,6 +2,7 @@ using System.Collections;
 using Assets.Scripts.GameManager;
 using GraphicsInterface.Menu;
 using GraphicsInterface.Menu.Arena;
+using GraphicsInterface.Menu.Settings;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -38,7 +39,7 @@ namespace Spawnables.Boosters
             // Physics step is scaled with time, keeping 50 steps per real second.
             Time.fixedDeltaTime = timeScale * 0.02f;
             if (GameLogicController.Instance.PlayerData.MusicEnabled)
-                audioMixer.SetFloat("musicVol", audioLevelOnActivate);
+                audioMixer.SetFloat(SettingsMenuPresenter.MusicVol, audioLevelOnActivate);
             player.moveSpeed *= speedMultiplier;
 
             var menu = GUIManager.Instance.GetMenu<ArenaMenuPresenter>();
@@ -61,7 +62,7 @@ namespace Spawnables.Boosters
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             if (GameLogicController.Instance.PlayerData.MusicEnabled)
-                audioMixer.SetFloat("musicVol", audioLevelOnDeactivate);
+                audioMixer.SetFloat(SettingsMenuPresenter.MusicVol, audioLevelOnDeactivate);
             player.ActiveBooster.Value = null;
             Destroy(gameObject);
         }

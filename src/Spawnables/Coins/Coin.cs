@@ -48,7 +48,7 @@ namespace Spawnables.Coins
 
         public virtual void OnTriggerEnter2D(Collider2D other)
         {
-            if (other.gameObject.CompareTag("Player"))
+            if (other.gameObject.CompareTag(PlayerController.Tag))
             {
                 var gold = GameLogicController.Instance.PlayerData.GoldRP;
                 // Adds to gold through the reactive property, so subscribers see the change.

@@ -6,6 +6,7 @@ using Firebase.RemoteConfig;
 using Serialization;
 using UnityEngine;
 using Firebase.Analytics;
+using GameManager;
 using Player;
 using Object = System.Object;
 
@@ -100,8 +101,8 @@ namespace Assets.Scripts.GameManager
             var defaults = new Dictionary<string, System.Object>
             {
                 { "ads_disabled", false },
-                { "admob_video_id", "YOUR_VIDEO_AD_UNIT_ID" },
-                { "admob_rewarded_video_id", "YOUR_REWARDED_VIDEO_AD_UNIT_ID" },
+                { "admob_video_id", AdManager.VIDEO_ID },
+                { "admob_rewarded_video_id", AdManager.REWARDED_VIDEO_ID },
                 { "ads_after_game_count", 3 },
                 { "free_coins_amount", 400 },
                 { "ad_reward_amount", 700 }

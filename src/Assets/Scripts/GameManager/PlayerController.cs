@@ -96,7 +96,7 @@ namespace Assets.Scripts.GameManager
             // Matches the player rotation to the current screen orientation.
             transform.rotation = Quaternion.Euler(global::GraphicsInterface.ScreenOrientationHandler.rotation);
 
-            Grid = GameObject.FindGameObjectWithTag("Grid").GetComponent<Grid>();
+            Grid = GameObject.FindGameObjectWithTag(Grid.Tag).GetComponent<Grid>();
             
 
             // Ловим смерть

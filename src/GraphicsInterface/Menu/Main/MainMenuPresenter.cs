@@ -111,7 +111,7 @@ namespace GraphicsInterface.Menu.Main
 
         public override void LateInit()
         {
-            FirebaseAnalytics.SetCurrentScreen("MainMenu", "MainMenuPresenter");
+            FirebaseAnalytics.SetCurrentScreen("MainMenu", MenuName);
 
             // The fetch task is not awaited, so ActivateFetched applies values from an earlier
             // completed fetch, not this one.

@@ -10,7 +10,7 @@ namespace Spawnables.Hazards.Object {
     /// Only objects tagged Player are affected; all other contacts are ignored.
     /// </summary>
     private void OnTriggerEnter2D(Collider2D other) {
-      if (other.gameObject.CompareTag("Player")) {
+      if (other.gameObject.CompareTag(PlayerController.Tag)) {
 
         var player = other.gameObject.GetComponent<PlayerController>();
 
