@@ -128,7 +128,7 @@ namespace GameManager
 
         public void ShowInterstitial()
         {
-            var gameLogic = Assets.Scripts.GameManager.GameLogicController.Instance;
+            var gameLogic = GameLogicController.Instance;
 
             var playerData = gameLogic.PlayerData;
 

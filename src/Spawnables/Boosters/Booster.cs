@@ -33,7 +33,7 @@ namespace Spawnables.Boosters
         {
             if (other.gameObject.CompareTag(PlayerController.Tag))
             {
-                player = other.gameObject.GetComponent<Assets.Scripts.GameManager.PlayerController>();
+                player = other.gameObject.GetComponent<PlayerController>();
                 // The earlier booster is ended first, so its effects do not stack with this one.
                 if (player.ActiveBooster.Value != null)
                     player.ActiveBooster.Value.Deactivate();

@@ -59,7 +59,7 @@ namespace Spawnables.Hazards {
       WaveWaitSeconds = new WaitForSeconds(3);
 
       // The session level lists indices into rounds; an out-of-range index throws here.
-      var roundsToPlaySettings = GameManager.SessionSettings.level.roundsToPlay;
+      var roundsToPlaySettings = SessionSettings.level.roundsToPlay;
       var roundsToPlayCount = roundsToPlaySettings.Length;
       RoundsToPlay = new Round[roundsToPlayCount];
 
@@ -90,7 +90,7 @@ namespace Spawnables.Hazards {
       AttackCount.Value = 0;
       // Set to 0 here, although Awake starts WaveCount at 1.
       WaveCount.Value = 0;
-      GameManager.MusicManager.Instance.Pause();
+      MusicManager.Instance.Pause();
       NextRound();
     }
 
@@ -101,7 +101,7 @@ namespace Spawnables.Hazards {
     }
 
     private void SpawnPlayer() {
-      GameManager.MusicManager.Instance.Play();
+      MusicManager.Instance.Play();
       CurrentPlayerObject.Value = Instantiate(playerController.gameObject, grid.PlayerSpawnCell.position, Quaternion.identity);
       player = CurrentPlayerObject.Value.GetComponent<PlayerController>();
       player.CurrentPosition = grid.PlayerSpawnCell;

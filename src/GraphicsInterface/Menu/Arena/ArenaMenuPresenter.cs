@@ -8,7 +8,7 @@ using UniRx;
 using Spawnables.Boosters;
 using Firebase.Analytics;
 using Assets.Scripts.GameManager;
-using Assets.Scripts.GraphicsInterface.Menu;
+using Assets.Scripts.GraphicsInterface.Menu.Arena;
 
 namespace GraphicsInterface.Menu.Arena {
 
@@ -24,7 +24,7 @@ namespace GraphicsInterface.Menu.Arena {
 
 		public SpriteRenderer				arenaBackgroundSpriteRenderer;
 		public SpriteRenderer				topHoverSpriteRenderer;
-		public global::Assets.Scripts.GraphicsInterface.Menu.Arena.ScoreCounterPrefabPresenter				counterPrefab;
+		public ScoreCounterPrefabPresenter				counterPrefab;
 		public BoosterButtonPrefabPresenter flashBoosterPrefabPresenter;
 		public BoosterButtonPrefabPresenter	shieldBoosterPrefabPresenter;
 		public Animator						tutorialAnimator;

@@ -38,7 +38,7 @@ namespace GraphicsInterface.Menu.Arena {
 			// A current player object must exist when Launch is called.
 			HazardManager hazardManager = HazardManager.Instance;
 
-			hazardManager.CurrentPlayerObject.Value.GetComponent<global::Assets.Scripts.GameManager.PlayerController>()
+			hazardManager.CurrentPlayerObject.Value.GetComponent<Assets.Scripts.GameManager.PlayerController>()
 				.Alive
 				.Where(isAlive => !isAlive)
 				.Subscribe(_ => {

@@ -42,17 +42,17 @@ namespace GraphicsInterface.Menu.GameOver
         public GameObject completedPlank;
         public Color completedColor;
 
-        public CustomControls.StarController starController;
+        public StarController starController;
 
         public Animator coinsAnimator;
-        public CustomControls.CountdownButtonController freeCoinsButton;
-        public CustomControls.DravevoButton watchVideoButton;
+        public CountdownButtonController freeCoinsButton;
+        public DravevoButton watchVideoButton;
         public Sprite freeCoinsRewardSprite;
         public Sprite watchVideoRewardSprite;
 
-        public CustomControls.DravevoButton exitToMenuButton;
-        public CustomControls.DravevoButton retryButton;
-        public CustomControls.DravevoButton leaderBoardsButton;
+        public DravevoButton exitToMenuButton;
+        public DravevoButton retryButton;
+        public DravevoButton leaderBoardsButton;
 
         public override void Init()
         {
@@ -66,7 +66,7 @@ namespace GraphicsInterface.Menu.GameOver
             // Gold at game start, so the amount earned this game is measured later against this
             // baseline.
             startGold = gameController.PlayerData.GoldRP.Value;
-            leaderBoardId = GameManager.SessionSettings.level.LeaderBoardId;
+            leaderBoardId = SessionSettings.level.LeaderBoardId;
             
             exitToMenuButton.Initialize();
             exitToMenuButton.OnClickAsObservable().Subscribe(_ =>
@@ -173,7 +173,7 @@ namespace GraphicsInterface.Menu.GameOver
                 score *= round.Score.Value;
             }
 
-            if (score >= GameManager.SessionSettings.level.oneStar)
+            if (score >= SessionSettings.level.oneStar)
             {
                 completedPlank.SetActive(true);
                 currentScorePresenter.Text.color = completedColor;
@@ -189,9 +189,9 @@ namespace GraphicsInterface.Menu.GameOver
 
             // The prompt appears only for scores at the three-star threshold or above, and only
             // while the controller allows rating.
-            if (gameController.CanRateGame() && currentScore >= GameManager.SessionSettings.level.threeStar)
+            if (gameController.CanRateGame() && currentScore >= SessionSettings.level.threeStar)
             {
-                var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
+                var popupPresenter = GUIManager.Instance.GetMenu<PopupMenuPresenter>();
                 popupPresenter.ShowPopup("Enjoying the game? Rate it on Play Market!", result =>
                 {
                     if (result == PopupMenuPresenter.PopupResult.Yes)
@@ -219,11 +219,11 @@ namespace GraphicsInterface.Menu.GameOver
         {
             // Counters and high score are updated before SaveGame so they are written in the same
             // save.
-            GameManager.SessionSettings.level.GamesCountRP.Value++;
+            SessionSettings.level.GamesCountRP.Value++;
 
-            if (currentScore > GameManager.SessionSettings.level.HighScoreRP.Value)
+            if (currentScore > SessionSettings.level.HighScoreRP.Value)
             {
-                GameManager.SessionSettings.level.HighScoreRP.Value = currentScore;
+                SessionSettings.level.HighScoreRP.Value = currentScore;
             }
             
             var controller = GameLogicController.Instance;
@@ -239,7 +239,7 @@ namespace GraphicsInterface.Menu.GameOver
             
             // Always submits the stored high score, which may be from an earlier game, not this
             // game's score.
-            Social.ReportScore(GameManager.SessionSettings.level.HighScoreRP.Value, leaderBoardId, success => { });
+            Social.ReportScore(SessionSettings.level.HighScoreRP.Value, leaderBoardId, success => { });
             
             ReportGameSession(playerData, currentScore);
         }
@@ -308,7 +308,7 @@ namespace GraphicsInterface.Menu.GameOver
             watchVideoButton.OnClickAsObservable().Subscribe(_ =>
             {
                 var adManager = AdManager.Instance;
-                var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
+                var popupPresenter = GUIManager.Instance.GetMenu<PopupMenuPresenter>();
 
                 // Handlers are attached per request and detached on every outcome, so one click
                 // leads to at most one reward.
@@ -334,7 +334,7 @@ namespace GraphicsInterface.Menu.GameOver
 
         private void AdLoaded(object sender, EventArgs e)
         {
-            var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
+            var popupPresenter = GUIManager.Instance.GetMenu<PopupMenuPresenter>();
             var adManager = AdManager.Instance;
 
             // OnAdRewarded stays attached so the reward can still arrive while the video plays, and
@@ -358,7 +358,7 @@ namespace GraphicsInterface.Menu.GameOver
 
         private void AdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
         {
-            var popupPresenter = GUIManager.Instance.GetMenu<CustomControls.PopupMenuPresenter>();
+            var popupPresenter = GUIManager.Instance.GetMenu<PopupMenuPresenter>();
             var adManager = AdManager.Instance;
 
             adManager.OnAdLoaded -= AdLoaded;
