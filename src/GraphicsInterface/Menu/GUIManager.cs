@@ -33,7 +33,7 @@ namespace GraphicsInterface.Menu
         /// Register the menu
         /// </summary>
         /// <param name="menuName">Menu name (e.g. CreditsMenuPresenter)</param>
-        /// <param name="menuPresenter">Menu gamobject</param>
+        /// <param name="menuPresenter">Menu game object</param>
         public void RegisterMenu(string menuName, GUIMenuPresenterBase menuPresenter)
         {
             // On a name clash the first registered menu wins and later ones are ignored silently.
